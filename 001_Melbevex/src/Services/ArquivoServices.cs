@@ -1,0 +1,41 @@
+using Melbevex.Util;
+using System;
+using Xamarin.Forms;
+
+namespace Melbevex.Services
+{
+    /// <summary>
+    /// Saves downloaded files through the platform IGerenciarApp implementation.
+    /// </summary>
+    public class ArquivoServices : IDisposable
+    {
+        public void Dispose()
+        {
+            //Não faz nada
+        }
+
+        /// <summary>
+        /// Returns the saved path, or an empty string when no platform service exists or saving
+        /// throws.
+        /// </summary>
+        public string SalvarArquivo(byte[] arquivo, string nomeDoArquivoComExtensao)
+        {
+            try
+            {
+                var service = DependencyService.Get<IGerenciarApp>();
+                if (service != null)
+                {
+                    return service.SalvarArquivo(arquivo, nomeDoArquivoComExtensao);
+                }
+                else
+                {
+                    return "";
+                }
+            }
+            catch (Exception)
+            {
+                return "";
+            }
+        }
+    }
+}

@@ -1,0 +1,75 @@
+using Melbevex.Applications.Services.Laudos;
+using Melbevex.Applications.Services.Literaturas.Dtos;
+using Melbevex.Applications.Services.Sincronizacoes;
+using Melbevex.Applications.Services.Usuarios.Dtos;
+using Melbevex.Util;
+using Plugin.LocalNotifications;
+using Plugin.Permissions;
+using Plugin.Permissions.Abstractions;
+using SQLite;
+using System;
+using System.Collections.Generic;
+using Xamarin.Forms;
+
+namespace Melbevex.Services
+{
+    /// <summary>
+    /// Downloads literature files, saves them to the device and records them locally, with progress
+    /// notifications.
+    /// </summary>
+    public class LiteraturaSynViewServices : ContentPage, IDisposable
+    {
+        public void Dispose()
+        {
+            //Implementação não necessária
+        }
+
+        /// <summary>
+        /// async void; callers get no completion or errors. The permission prompt runs without
+        /// awaiting, so the status read below may precede the user's answer.
+        /// </summary>
+        public async void CriarLiteraturasAsync(UsuarioDto usuarioDto, List<LiteraturaApiDto> literaturasDaApi)
+        {
+            using (var liberacao = new LiberacaoViewServices())
+            {
+                liberacao.SolicitarPermissao();
+            }
+            var status = await CrossPermissions.Current.CheckPermissionStatusAsync(Permission.Storage);
+            if (literaturasDaApi.Count > 0)
+            {
+                // Without granted storage nothing is downloaded.
+                if (status == PermissionStatus.Granted)
+                {
+                    SQLiteConnection conexao = DadosDoUsuarioLogado.Conexao.GetConnection();
+                    using (var salvarService = new SincronizacaoServices(conexao))
+                    using (var arquivoService = new ArquivoServices())
+                    using (var literaturaSerice = new LiteraturaServices(conexao))
+                    {
+                        // Counts all items, including those without a file, so "Baixando n/total"
+                        // uses the full list size.
+                        int atual = 0;
+                        foreach (var literatura in literaturasDaApi)
+                        {
+                            atual++;
+                            if (literatura.ArquivoId != null)
+                            {
+                                CrossLocalNotifications.Current.Show("Sincronização das Literaturas", $"Baixando {atual}/{literaturasDaApi.Count}.");
+                                // Token is read on each item, so it is refreshed if it expires
+                                // mid-download.
+                                literatura.Arquivo = salvarService.GetArquivoDaLiteratura(literatura, DadosDoUsuarioLogado.Token, (Guid)literatura.ArquivoId);
+                                // An empty path from a failed save is still passed on to the local
+                                // record.
+                                var caminho = arquivoService.SalvarArquivo(Convert.FromBase64String(literatura.Arquivo.ByteDoArquivo), literatura.Arquivo.Nome + "." + literatura.Arquivo.Extensao);
+                                literaturaSerice.AddOrEditLiteraturaDaApi(literatura, caminho, usuarioDto.ContaId, usuarioDto.Id);
+                            }
+                        }
+                    }
+                }
+                else if (status != PermissionStatus.Unknown)
+                {
+                    await DisplayAlert("Permissões", "A permissão de pastas é necessária.", "OK");
+                }
+            }
+        }
+    }
+}

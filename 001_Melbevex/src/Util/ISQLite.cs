@@ -1,0 +1,13 @@
+using SQLite;
+
+
+namespace Melbevex.Util
+{
+    /// <summary>
+    /// Platform supplies the SQLite connection.
+    /// </summary>
+    public interface ISQLite
+    {
+        SQLiteConnection GetConnection();
+    }
+}

@@ -1,0 +1,12 @@
+namespace Melbevex.Util
+{
+    /// <summary>
+    /// Starts and stops a platform background service.
+    /// </summary>
+    public interface IServices
+    {
+        void StartService();
+
+        void StopService();
+    }
+}

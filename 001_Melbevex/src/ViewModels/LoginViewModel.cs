@@ -1,0 +1,49 @@
+using System;
+using System.Threading.Tasks;
+using Xamarin.Forms;
+
+namespace Melbevex.ViewModels
+{
+    public class LoginViewModel : BaseViewModel
+    {
+        public LoginViewModel()
+        {
+            // The command opens the reset page on a worker task; any failure to open the link is
+            // swallowed, so the user sees nothing happen.
+            EsqueceuASenhaURL = new Command
+            (
+                 () => Task.Run(() =>
+                 {
+                     try
+                     {
+                         Device.OpenUri(new Uri("http://app.example/#/esqueci-senha"));
+                     }
+                     catch (Exception ex)
+                     {
+                     }
+                 })
+             );
+        }
+        private string _email;
+        public string Email
+        {
+            get => _email;
+            set
+            {
+                _email = value;
+                OnPropertyChanged(nameof(Email));
+            }
+        }
+        private string _senha;
+        public string Senha
+        {
+            get => _senha;
+            set
+            {
+                _senha = value;
+                OnPropertyChanged(nameof(Senha));
+            }
+        }
+        public Command EsqueceuASenhaURL { get; set; }
+    }
+}

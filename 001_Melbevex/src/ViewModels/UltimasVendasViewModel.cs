@@ -1,0 +1,79 @@
+using System;
+using System.Collections.ObjectModel;
+using System.Threading.Tasks;
+using AutoMapper;
+using Melbevex.Applications.Services.Vendas;
+using Melbevex.ViewModels.Visita;
+using Xamarin.Forms;
+using Melbevex.Util;
+using Melbevex.Applications.Services.Vendas.Dtos;
+using System.Collections.Generic;
+
+
+namespace Melbevex.ViewModels
+{
+    /// <summary>
+    /// Latest sales of one prescriber for the logged-in user.
+    /// </summary>
+    public class UltimasVendasViewModel : BaseViewModel
+    {
+        public UltimasVendasViewModel(PrescritorViewModel prescritor)
+        {
+            Vendas = new ObservableCollection<VendaViewModel>();
+            Prescritor = prescritor;
+            // The load runs on a worker thread, and any exception it raises is discarded.
+            LoadItemsCommand = new Command(() => Task.Run(() =>
+            {
+                try
+                {
+                    ExecuteLoadItemsCommand();
+                }
+                catch (Exception)
+                {
+                }
+            }));
+        }
+
+        public Command LoadItemsCommand { get; set; }
+
+        public PrescritorViewModel Prescritor { get; set; }
+
+        public ObservableCollection<VendaViewModel> Vendas { get; set; }
+
+        private void ExecuteLoadItemsCommand()
+        {
+            // Overlapping loads are dropped while IsBusy is true.
+            if (IsBusy)
+            {
+                return;
+            }
+
+            IsBusy = true;
+
+            try
+            {
+                // Cleared first; if the query fails, the list stays empty.
+                Vendas.Clear();
+
+                using (var servicesVendas = new VendaServices(DadosDoUsuarioLogado.Conexao.GetConnection()))
+                {
+                    var observacoes = Mapper.Map<List<VendaDto>, List<VendaViewModel>>(servicesVendas.GetUltimasVendasDoPrescritor(DadosDoUsuarioLogado.UsuarioDto.Id, Prescritor.Id));
+
+                    foreach (var diferenca in observacoes)
+                    {
+                        Vendas.Add(diferenca);
+                    }
+                }
+
+                return;
+            }
+            catch (Exception ex)
+            {
+            }
+            finally
+            {
+                IsBusy = false;
+            }
+        }
+    }
+}

@@ -1,0 +1,274 @@
+using Melbevex.Domain.Entities.Conta;
+using Melbevex.Domain.Entities.Municipios;
+using Melbevex.Applications.Extensions;
+using Melbevex.Applications.Generic;
+using Melbevex.Applications.Services.Agendamentos;
+using Melbevex.Applications.Services.Prescritores;
+using Melbevex.Applications.Services.Sincronizacoes.Dtos;
+using Melbevex.Applications.Services.TipoDeObservacoes;
+using Melbevex.Applications.Services.Usuarios;
+using Melbevex.Applications.Services.Usuarios.Dtos;
+using Melbevex.Applications.Services.Vendas;
+using Melbevex.Applications.Services.Visitas;
+using Melbevex.CrossCutting.Constantes;
+using Melbevex.CrossCutting.Exeptions;
+using Melbevex.Data.Repository;
+using Melbevex.Domain.Entities;
+using Newtonsoft.Json;
+using SQLite;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.Http;
+using System.Text;
+using Melbevex.Domain.Entities.Agendamentos;
+using Melbevex.Domain.Entities.Prescritores;
+using Melbevex.Domain.Entities.Tokens;
+using Melbevex.Domain.Entities.Usuarios;
+using Melbevex.Domain.Entities.Visitas;
+using Melbevex.Domain.Entities.Telefones;
+using Melbevex.Domain.Entities.Enderecos;
+using Melbevex.Domain.Entities.HorariosPrescritores;
+using Melbevex.Domain.Entities.Configuracoes;
+using Melbevex.Domain.Entities.Estados;
+using Melbevex.Applications.Services.Contas;
+using Melbevex.Applications.Services.CategoriasDasLiteraturas;
+using Melbevex.Applications.Services.Literaturas.Dtos;
+using Melbevex.Applications.Services.Configuracoes;
+using Melbevex.Applications.Services.Contas.Dtos;
+
+namespace Melbevex.Applications.Services.Sincronizacoes
+{
+    /// <summary>
+    /// Moves data between the local database and the server; the injected services do all the reads
+    /// and writes.
+    /// </summary>
+    public class SincronizacaoServices : IDisposable
+    {
+        readonly SQLiteConnection _context;
+
+        public SincronizacaoServices(SQLiteConnection context)
+        {
+            _context = context;
+        }
+
+        /// <summary>
+        /// Owns nothing: the connection and the services passed in belong to the caller.
+        /// </summary>
+        public void Dispose()
+        { }
+
+        public void EnviarDados(UsuarioDto usuarioLogado, string token, VisitaServices _visitaServices, PrescritorServices _prescritorServices, AgendamentoServices _agendamentoServices)
+        {
+            var agendamentos = _agendamentoServices.GetDataSync(usuarioLogado.Id);
+            var visitas = _visitaServices.GetDataSync(usuarioLogado.Id);
+            var prescritores = _prescritorServices.GetDataSync(usuarioLogado.Id);
+
+            // Returns when nothing has changed locally. Phones, addresses and schedules are sent
+            // only when at least one of these three lists is non-empty.
+            if (agendamentos.Count == 0 && visitas.Count == 0 && prescritores.Count == 0)
+            {
+                return;
+            }
+
+            // These three are queried by conta, while the lists above are queried by user.
+            var telefones = _prescritorServices.GetTelefonesPrescritoresParaSync(usuarioLogado.ContaId);
+            var enderecos = _prescritorServices.GetEnderecosPrescritoresParaSync(usuarioLogado.ContaId);
+            var horarios = _prescritorServices.GetMelhoresHorariosPrescritoresParaSync(usuarioLogado.ContaId);
+
+            using (HttpClient client = new ComunicacaoApi(token).GetHttpClient())
+            {
+                var sincronizacao = new SincronizacaoDto
+                {
+                    Agendamentos = agendamentos,
+                    Visitas = visitas,
+                    Prescritores = prescritores,
+                    Telefones = telefones,
+                    Enderecos = enderecos,
+                    MelhoresHorarios = horarios, 
+                    UsuarioId = usuarioLogado.Id
+                };
+ 
+                var content = new StringContent(JsonConvert.SerializeObject(sincronizacao), Encoding.UTF8, "application/json");
+                var response = client.PostAsync(MelbevexConstants.EnviarAlteracoes, content).Result; 
+
+                // Records are marked as synced only after a successful status; the response body
+                // is parsed but not used.
+                if (response.IsSuccessStatusCode)
+                {
+                    var result = JsonConvert.DeserializeObject<SincronizacaoDto>(response.Content.ReadAsStringAsync().Result);
+
+                    // Only the Ids collected before the POST are marked, so records changed during
+                    // the request stay pending.
+                    _prescritorServices.SetStatusSincronizado(prescritores.Select(x => x.Id).ToList(), telefones.Select(x => x.Id).ToList(), enderecos.Select(x => x.Id).ToList(), horarios.Select(x => x.Id).ToList());
+                    _agendamentoServices.SetStatusSincronizado(agendamentos.Select(x => x.Id).ToList());
+                    _visitaServices.SetStatusSincronizado(visitas.Select(x => x.Id).ToList());
+                }
+                else
+                {
+                    string response_string = response.Content.ReadAsStringAsync().Result;
+                    // The server's error body is attached to the message so the user can see it.
+                    throw new AppException("O Servidor retornou status de erro. " + (response_string ?? string.Empty));
+                }
+            }
+        }
+
+        public ArquivoApiDto GetArquivoDaLiteratura(LiteraturaApiDto literatura, string tokenDeAcesso, Guid arquivoId)
+        {
+            using (HttpClient client = new ComunicacaoApi(tokenDeAcesso).GetHttpClient())
+            {
+                var content = new StringContent(JsonConvert.SerializeObject(new
+                {
+                     ArquivoApi = arquivoId
+                } ), Encoding.UTF8, "application/json");
+
+                // The arquivo id travels in the URL path; the JSON body built above is never sent
+                // by this GET.
+                var response = client.GetAsync(MelbevexConstants.UrlSyncArquivoDaLiteratura + "/" + arquivoId ).Result;
+                if (response.IsSuccessStatusCode)
+                {
+                    var result = JsonConvert.DeserializeObject<ArquivoApiDto>(response.Content.ReadAsStringAsync().Result);
+                    return result;
+                }
+                else
+                {
+                    throw new AppException();
+                }
+            }
+        }
+
+        public List<LiteraturaApiDto> GetLiteraturas(Guid usuarioId, Guid contaId, string token, List<LiteraturaSincronizadaDto> literaturasExistentes)
+        {
+            // Every failure and every non-success status produce an empty list, so callers cannot
+            // tell "no new literature" from an error.
+            try
+            {
+                using (HttpClient client = new ComunicacaoApi(token).GetHttpClient())
+                {
+                    var content = new StringContent(JsonConvert.SerializeObject(new
+                    {
+                        UsuarioId = usuarioId,
+                        LiteraturasExistentes = literaturasExistentes
+                    }), Encoding.UTF8, "application/json");
+
+                    var response = client.PostAsync(MelbevexConstants.UrlSyncLiteraturas, content).Result;
+                    if (response.IsSuccessStatusCode)
+                    {
+                        var responseString = response.Content.ReadAsStringAsync().Result;
+                        var result = JsonConvert.DeserializeObject<List<LiteraturaApiDto>>(response.Content.ReadAsStringAsync().Result);
+                        return result;
+                    }
+                }
+            }
+            catch (Exception)
+            {
+            }
+
+            return new List<LiteraturaApiDto>();
+        }
+
+        public void ReceberDados(Guid usuarioId, string token, VisitaServices _visitaServices, PrescritorServices _prescritorServices, AgendamentoServices _agendamentoServices, TipoDeObservacaoServices _tipoObservacaoServices, UsuarioServices _usuarioServices, ContaServices _contaServices, VendaServices _vendaServices, EstadoServices _estadoServices, CategoriaDaLiteraturaServices _categoriaDaLiteraturaServices)
+        {
+
+            using (HttpClient client = new ComunicacaoApi(token).GetHttpClient())
+            {
+                // Full download for a user. Each write below runs outside a transaction, so a
+                // failure part way leaves the earlier tables updated.
+                var response = client.GetAsync(MelbevexConstants.UrlSyncInicial + "/" + usuarioId).Result;
+                if (response.IsSuccessStatusCode)
+                {
+                    var result = JsonConvert.DeserializeObject<SincronizacaoDto>(response.Content.ReadAsStringAsync().Result);
+
+                    // The server can answer 200 with Sucesso false; that is treated as an error.
+                    if (!result.Sucesso)
+                    {
+                        throw new AppException(result.Erro);
+                    }
+
+                    _contaServices.AddOrEdit(result.Conta);
+                    _usuarioServices.AddOrEdit(result.Usuario);
+                    _tipoObservacaoServices.AddOrEditAll(result.TiposDeObservacoes);
+                    _prescritorServices.AddOrEditAll(result.Prescritores);
+                    _agendamentoServices.AddOrEditAll(result.Agendamentos);
+                    _visitaServices.AddOrEditAll(result.Visitas);
+                    _vendaServices.AddOrEditAll(result.Vendas);
+                    _estadoServices.AddOrEdit(result.Estados);
+                    _categoriaDaLiteraturaServices.AddOrEditAll(result.CategoriaDasLiteraturas);
+                }
+                else
+                {
+                    // Quotes are stripped because the error body arrives as a JSON string.
+                    throw new AppException(response.Content.ReadAsStringAsync().Result.Replace("\"", string.Empty));
+                }
+            }
+        }
+
+        /// <summary>
+        /// Incremental sync: the app's versions go up and changed records come back. All local
+        /// writes share one transaction.
+        /// </summary>
+        public void ReceberDados(Guid usuarioId, Guid contaId, string token, VisitaServices _visitaServices, PrescritorServices _prescritorServices, AgendamentoServices _agendamentoServices, TipoDeObservacaoServices _tipoDeObservacaoServices, UsuarioServices _usuarioServices, ContaServices _contaServices, VendaServices _vendaServices, CategoriaDaLiteraturaServices _categoriaDaLiteraturaServices, ConfiguracaoServices _configuracaoServices)
+        {
+            using (HttpClient client = new ComunicacaoApi(token).GetHttpClient())
+            {
+                try
+                {
+
+                    // The transaction is opened before the local reads, so the reads and the
+                    // writes below form one unit.
+                    _context.BeginTransaction();
+
+                    // Visitas, agendamentos and vendas are limited to the last sync date; the
+                    // other lists are sent in full.
+                    DateTime dateSync = _configuracaoServices.GetDateSyncByContaId(contaId);
+                    var content = new StringContent(JsonConvert.SerializeObject(new SincronizacacoesDataSynDto
+                    {
+                        Visitas = _visitaServices.GetVisitasDoApp(usuarioId, dateSync),
+                        Prescritores = _prescritorServices.GetPrescritoresDoApp(usuarioId),
+                        Agendamentos = _agendamentoServices.GetAgendamentosDoApp(usuarioId, dateSync),
+                        CategoriaDasLiteraturas = _categoriaDaLiteraturaServices.GetCategoriaDasLiteraturasDoApp(usuarioId, contaId),
+                        TiposDeObservacoes = _tipoDeObservacaoServices.GetTiposDeObservacaoDoApp(usuarioId, contaId),
+                        Vendas = _vendaServices.GetVendasDoApp(usuarioId, dateSync),
+                        UsuarioId = usuarioId
+                    }), Encoding.UTF8, "application/json");
+
+                    var response = client.PostAsync(MelbevexConstants.UrlSyncReceberAtualizacoes, content).Result;
+                    // A non-success status writes nothing but still commits the empty transaction.
+                    if (response.IsSuccessStatusCode)
+                    {
+                        var result = JsonConvert.DeserializeObject<SincronizacaoDto>(response.Content.ReadAsStringAsync().Result);
+
+                        if (!result.Sucesso)
+                        {
+                            throw new Exception(result.Erro);
+                        }
+
+                        _contaServices.AddOrEdit(result.Conta);
+                        _usuarioServices.AddOrEdit(result.Usuario);
+                        _tipoDeObservacaoServices.AddOrEditAll(result.TiposDeObservacoes);
+                        _prescritorServices.AddOrEditAll(result.Prescritores);
+                        _agendamentoServices.AddOrEditAll(result.Agendamentos);
+                        _visitaServices.AddOrEditAll(result.Visitas);
+                        _vendaServices.AddOrEditAll(result.Vendas);
+                        _categoriaDaLiteraturaServices.AddOrEditAll(result.CategoriaDasLiteraturas);
+                    }
+
+                    // Only commits after every write succeeded; any exception above rolls back
+                    // everything since BeginTransaction.
+                    _context.Commit();
+                }
+                catch (AppException)
+                {
+
+                    // Errors are swallowed after the rollback, so callers cannot tell whether the
+                    // sync ran.
+                    _context.Rollback();
+                }
+                catch (Exception)
+                {
+                    _context.Rollback();
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Melbevex.Applications.Services.Usuarios.Dtos
+{
+    public class LoginDto
+    {
+        public string Login { get; set; }
+        public string Senha { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+namespace Melbevex.Applications.Services.Usuarios.Dtos
+{
+    public class UsuarioFiltroDto
+    {
+        public UsuarioFiltroDto()
+        {
+
+        }
+
+
+    }
+}

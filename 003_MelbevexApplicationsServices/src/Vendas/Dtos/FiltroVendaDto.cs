@@ -1,0 +1,10 @@
+namespace Melbevex.Applications.Services.Vendas.Dtos
+{
+    public class FiltroVendaDto
+    {
+        public FiltroVendaDto()
+        {
+
+        }
+    }
+}
