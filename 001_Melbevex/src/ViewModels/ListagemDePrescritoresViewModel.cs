@@ -12,10 +12,6 @@ namespace Melbevex.ViewModels
 {
     public class ListagemDePrescritoresViewModel : BaseViewModel
     {
-        /// <summary>
-        /// Unlike the other lists, this constructor does not call EscutarEventos, so filters sent
-        /// under "FiltroPrescritor" are not received.
-        /// </summary>
         public ListagemDePrescritoresViewModel()
         {
             Prescritores = new InfiniteScrollCollection<PrescritorViewModel>();
@@ -48,6 +44,8 @@ namespace Melbevex.ViewModels
             };
 
             FiltroViewModel = new FiltroPrescritorViewModel();
+
+            EscutarEventos();
         }
         public FiltroPrescritorViewModel FiltroViewModel { get; set; }
         public Command LoadItemsCommand { get; set; }

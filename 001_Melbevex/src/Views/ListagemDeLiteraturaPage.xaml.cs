@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using Melbevex.Applications.Services.Laudos;
 using Melbevex.Applications.Services.Sincronizacoes;
 using Melbevex.CrossCutting.Exeptions;
-using Melbevex.Domain.Interfaces;
 using Melbevex.Services;
 using Melbevex.Util;
 using Melbevex.ViewModels;
@@ -121,7 +120,7 @@ namespace Melbevex.Views
                                 usuarioId: DadosDoUsuarioLogado.UsuarioDto.Id,
                                 contaId: DadosDoUsuarioLogado.UsuarioDto.ContaId,
                                 token: DadosDoUsuarioLogado.Token,
-                                literaturaSincs: idsLiteraturas);
+                                literaturasExistentes: idsLiteraturas);
 
                         literaturaSynViewServices.CriarLiteraturasAsync(DadosDoUsuarioLogado.UsuarioDto, listaDtoLiteraturasSinc);
 

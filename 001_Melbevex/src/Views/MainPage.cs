@@ -5,6 +5,7 @@ using Melbevex.CrossCutting;
 using Melbevex.Util;
 using System.Threading.Tasks;
 using Melbevex.Services;
+using Melbevex.Models;
 
 namespace Melbevex.Views
 {
@@ -31,7 +32,7 @@ namespace Melbevex.Views
 
             // The appointments list set as Detail in XAML is registered here, so choosing it from
             // the menu reuses that page.
-            MenuPages.Add((int)MenuItemType.ListagemDeAgendamentosPage, (NavigationPage)Detail);
+            MenuPages.Add((int)MenuItemType.Agendamento, (NavigationPage)Detail);
         }
 
         /// <summary>
@@ -43,19 +44,19 @@ namespace Melbevex.Views
             {
                 switch (id)
                 {
-                    case (int)MenuItemType.ListagemDeAgendamentosPage:
+                    case (int)MenuItemType.Agendamento:
                         MenuPages.Add(id, new NavigationPage(new ListagemDeAgendamentosPage()));
                         break;
-                    case (int)MenuItemType.ListagemDePrescritoresPage:
+                    case (int)MenuItemType.Prescritor:
                         MenuPages.Add(id, new NavigationPage(new ListagemDePrescritoresPage()));
                         break;
-                    case (int)MenuItemType.ListagemDeVisitaPage:
+                    case (int)MenuItemType.Visita:
                         MenuPages.Add(id, new NavigationPage(new ListagemDeVisitaPage()));
                         break;
-                    case (int)MenuItemType.CategoriaLiteraturaPage:
+                    case (int)MenuItemType.Literaturas:
                         MenuPages.Add(id, new NavigationPage(new CategoriaLiteraturaPage()));
                         break;
-                    case (int)MenuItemType.Logout:
+                    case (int)MenuItemType.Sair:
                         IGerenciarApp _gerenciarApp = DependencyService.Get<IGerenciarApp>();
                         _gerenciarApp?.Sair();
                         break;                        
@@ -64,7 +65,7 @@ namespace Melbevex.Views
             }
 
             // Logout never adds a page, so the lookup below must skip it.
-            if(id != (int)MenuItemType.Logout)
+            if(id != (int)MenuItemType.Sair)
             {                
                 var newPage = MenuPages[id];
 

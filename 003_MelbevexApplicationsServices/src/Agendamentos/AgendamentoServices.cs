@@ -1,6 +1,5 @@
 using Melbevex.Applications.Services.Agendamentos.Dtos;
 using Melbevex.Applications.Services.Sincronizacoes.Dtos;
-using Melbevex.Applications.Services.Sincronizacoes.UseCases;
 using Melbevex.CrossCutting.Exeptions;
 using Melbevex.Data.Repository.Agendamentos;
 using Melbevex.Domain.Entities.Agendamentos;

@@ -2,7 +2,6 @@ using Melbevex.Applications.Services.Configuracoes.Dtos;
 using Melbevex.Applications.Generic;
 using Melbevex.Data.Repository.Configuracaos;
 using Melbevex.Domain.Entities.Configuracoes;
-using Melbevex.Domain.Entities.Configuracoes.Builder;
 using SQLite;
 using System;
 using System.Collections.Generic;
@@ -61,20 +60,19 @@ namespace Melbevex.Applications.Services.Configuracoes
         }
 
         /// <summary>
-        /// Start date of the sync window, counted from today at midnight. The span does not follow
-        /// the enum names: DuasSemanas gives 2 months, UmaSemana 1 month, and Diariamente or any
-        /// unknown value gives 7 days. For example, on the 15th of March, DuasSemanas gives the
-        /// 15th of January.
+        /// Start date of the sync window, counted from today at midnight: DoisMeses gives 2 months,
+        /// UmMes 1 month, and UmaSemana or any unknown value gives 7 days. For example, on the 15th
+        /// of March, DoisMeses gives the 15th of January.
         /// </summary>
         public DateTime GetDateSync(TempoSyncApp tempoSyncApp)
         {
             switch (tempoSyncApp)
             {
-                case TempoSyncApp.DuasSemanas:
+                case TempoSyncApp.DoisMeses:
                     return DateTime.Now.Date.AddMonths(-2);
-                case TempoSyncApp.UmaSemana:
+                case TempoSyncApp.UmMes:
                     return DateTime.Now.Date.AddMonths(-1);
-                case TempoSyncApp.Diariamente:
+                case TempoSyncApp.UmaSemana:
                 default:
                     return DateTime.Now.Date.AddDays(-7);
             }

@@ -1,6 +1,4 @@
-using Melbevex.Domain.Entities.Conta;
-using Melbevex.Domain.Entities.Municipios;
-using Melbevex.Applications.Extensions;
+using Melbevex.Domain.Entities.Contas;
 using Melbevex.Applications.Generic;
 using Melbevex.Applications.Services.Agendamentos;
 using Melbevex.Applications.Services.Prescritores;

@@ -1,4 +1,3 @@
-using Melbevex.Applications.Extensions;
 using Melbevex.Applications.Generic;
 using Melbevex.Applications.Services.Tokens.Dtos;
 using Melbevex.Applications.Services.Usuarios;

@@ -9,8 +9,6 @@ using Melbevex.Applications.Services.Usuarios.Dtos;
 using Melbevex.Applications.Services.Tokens.Dtos;
 using Melbevex.Domain.Entities.Usuarios.Builder;
 using Melbevex.Applications.Generic;
-using Melbevex.CrossCutting.MessageConstants;
-using Melbevex.Domain.Enums;
 using Newtonsoft.Json;
 using System.Net.Http;
 using System.Net;
@@ -26,8 +24,6 @@ using Melbevex.Applications.Services.Sincronizacoes;
 using Melbevex.Applications.Services.Vendas;
 using Melbevex.Applications.Services.Agendamentos;
 using Melbevex.Applications.Services.TipoDeObservacoes.Dto;
-using Melbevex.CrossCutting.Compartilhados;
-using Melbevex.Applications.Services.Tokens.Events;
 using Melbevex.Applications.Services.Contas.Dtos;
 using Melbevex.Applications.Services.CategoriasDasLiteraturas;
 

@@ -1,12 +1,10 @@
 using Melbevex.Data.Repository.Visitas;
-using Melbevex.Domain.Entities.Motivos;
 using Melbevex.Domain.Entities.Prescritores;
 using Melbevex.Domain.Entities.Visitas;
 using SQLite;
 using SQLiteNetExtensions.Extensions;
 using System;
 using System.Collections.Generic;
-using System.Linq.Expressions;
 
 namespace Melbevex.Data.Repository.Visitas
 {

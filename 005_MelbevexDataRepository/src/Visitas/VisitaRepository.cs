@@ -84,7 +84,7 @@ namespace Melbevex.Data.Repository.Visitas
 
         public List<Visita> GetUltimasVisitas(System.Guid usuarioId, System.Guid prescritorId, int quantidade)
         {
-            return _connection.GetAllWithChildren(x => x.UsuarioId == usuarioId && x.PrescritorId == prescritorId).OrderByDescending(x => x.DataDaVisita).Take(quantidade).ToList();
+            return _connection.GetAllWithChildren<Visita>(x => x.UsuarioId == usuarioId && x.PrescritorId == prescritorId).OrderByDescending(x => x.DataDaVisita).Take(quantidade).ToList();
         }
 
         public bool Insert(Visita entity)

@@ -50,5 +50,8 @@ namespace Melbevex.Domain.Entities.TipoDeObservacoes
 		/// Sync is not taken by the constructor, so a new instance starts with it false.
 		/// </summary>
 		public bool Sync { get; set; }
+
+		public void SetSync(bool sync) =>
+			Sync = sync;
 	}
 }

@@ -101,7 +101,7 @@ namespace Melbevex.Domain.Entities.Visitas
 		[OneToOne(CascadeOperations = CascadeOperation.CascadeRead)]
 		public TipoDeObservacao TipoDeObservacao { get; set; }
 
-		[ForeignKey(typeof(Prescritor))]
+		[ForeignKey(typeof(TipoDeObservacao))]
 		public Guid TipoDeObservacaoId { get; set; }
 
 		[ForeignKey(typeof(Usuario))]

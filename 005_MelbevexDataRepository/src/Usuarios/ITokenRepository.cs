@@ -1,0 +1,11 @@
+using Melbevex.Data.Repository.Tokens;
+using System;
+
+namespace Melbevex.Data.Repository.Usuarios
+{
+    public interface ITokenRepository : Generic.IBaseRepository<Token>
+    {
+        Token GetUltimoToknDoUsuario(System.Guid usuarioId);
+        bool RemoveAll();
+    }
+}

@@ -1,0 +1,18 @@
+// Stands in for Plugin.Geolocator.Abstractions.Position (latitude and longitude only).
+namespace Plugin.Geolocator.Abstractions
+{
+    public class Position
+    {
+        public Position() { }
+
+        public Position(double latitude, double longitude)
+        {
+            Latitude = latitude;
+            Longitude = longitude;
+        }
+
+        public double Latitude { get; set; }
+
+        public double Longitude { get; set; }
+    }
+}
