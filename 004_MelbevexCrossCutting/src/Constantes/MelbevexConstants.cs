@@ -7,7 +7,7 @@ namespace Melbevex.CrossCutting.Constantes
         /// <summary>
         /// Base address for the backend; the relative sync paths below are resolved against it.
         /// </summary>
-        public static string UrlBaseApiHttps => "https://api-service.example/";
+        public static string UrlBaseApiHttps => Environment.GetEnvironmentVariable("MELBEVEX_API_URL") ?? "https://api-service.example/";
 
         public static string UrlLogin => "login";
 

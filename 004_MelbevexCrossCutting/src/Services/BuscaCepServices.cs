@@ -11,7 +11,7 @@ namespace Melbevex.CrossCutting.Services
     /// </summary>
     public class BuscaCepServices : IDisposable
     {
-        private string Url => "https://viacep.com.br/";
+        private string Url => Environment.GetEnvironmentVariable("MELBEVEX_CEP_URL") ?? "https://viacep.com.br/";
 
         public ViaCepDto BuscarCep(string cep)
         {

@@ -1,0 +1,32 @@
+using System;
+using System.Linq;
+using Microsoft.AspNetCore.Builder;
+
+namespace Melbevex.Tests
+{
+    // stubs/MelbevexApi started on a free loopback port, with the app pointed at it.
+    public sealed class ApiServer : IDisposable
+    {
+        public const string Email = "rep@melbevex.test";
+        public const string Senha = "senha123";
+        readonly WebApplication _app;
+
+        public ApiServer()
+        {
+            _app = MelbevexApi.MelbevexApiServer.Build(new[] { "--urls", "http://127.0.0.1:0" });
+            _app.StartAsync().GetAwaiter().GetResult();
+            Url = _app.Urls.First() + "/";
+            Environment.SetEnvironmentVariable("MELBEVEX_API_URL", Url);
+            Environment.SetEnvironmentVariable("MELBEVEX_CEP_URL", Url);
+        }
+
+        public string Url { get; }
+
+        public void Dispose()
+        {
+            Environment.SetEnvironmentVariable("MELBEVEX_API_URL", null);
+            Environment.SetEnvironmentVariable("MELBEVEX_CEP_URL", null);
+            _app.StopAsync().GetAwaiter().GetResult();
+        }
+    }
+}
