@@ -259,7 +259,7 @@ namespace Melbevex.Views
 
             Util.DadosDoUsuarioLogado.UsuarioDto = usuarioDto;
 
-            Application.Current.MainPage = new MainPage();
+            Device.BeginInvokeOnMainThread(() => Application.Current.MainPage = new MainPage());
         }
         #endregion
     }
