@@ -4,8 +4,8 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 PORT="${MELBEVEX_PORT:-5080}"
-dotnet build stubs/Melbevex.Host -v q -nologo >&2
-dotnet build stubs/MelbevexApi -v q -nologo >&2
+dotnet build stubs/Melbevex.Host -v q -nologo -clp:NoSummary >&2
+dotnet build stubs/MelbevexApi -v q -nologo -clp:NoSummary >&2
 dotnet stubs/MelbevexApi/bin/Debug/net10.0/MelbevexApi.dll --urls "http://127.0.0.1:$PORT" >"${TMPDIR:-/tmp}/melbevex-api.log" 2>&1 &
 API=$!
 trap 'kill $API 2>/dev/null' EXIT
