@@ -55,32 +55,32 @@ namespace Melbevex.Domain.Entities.Literaturas
         public Literatura() { }
 
         /// <summary>
-        /// Most properties have private setters, which SQLite-net can still fill when reading rows.
+        /// Setters are public: SQLite-net maps only properties with a public getter and setter as columns.
         /// </summary>
-        public string CaminhoDaLiteratura { get; private set; }        
+        public string CaminhoDaLiteratura { get; set; }        
 
         [ForeignKey(typeof(CategoriaDaLiteratura))]
         public Guid? CategoriaDaLiteraturaId { get; set; }
 
         [ForeignKey(typeof(Conta))]
-        public Guid ContaId { get; private set; }
-        public DateTime? DataDeAlteracao { get; private set; }
-        public DateTime? DataDeCadastro { get; private set; }
-        public string Extensao { get; private set; }
+        public Guid ContaId { get; set; }
+        public DateTime? DataDeAlteracao { get; set; }
+        public DateTime? DataDeCadastro { get; set; }
+        public string Extensao { get; set; }
         /// <summary>
         /// Hash is kept as a nullable Guid and only stored and returned here.
         /// </summary>
-        public Guid? Hash { get; private set; }
+        public Guid? Hash { get; set; }
 
         [PrimaryKey]
         public Guid Id { get; set; }
-        public string Nome { get; private set; }
-        public string NomeComExtensao { get; private set; }
-        public bool Obrigatoria { get; private set; }
-        public bool Sync { get; private set; }
+        public string Nome { get; set; }
+        public string NomeComExtensao { get; set; }
+        public bool Obrigatoria { get; set; }
+        public bool Sync { get; set; }
 
         [ForeignKey(typeof(Usuario))]
-        public Guid UsuarioId { get; private set; }
+        public Guid UsuarioId { get; set; }
 
         public void SetCaminhoDaLiteratura(string caminhoDaLiteratura)
         {
@@ -143,8 +143,8 @@ namespace Melbevex.Domain.Entities.Literaturas
         }
 
         /// <summary>
-        /// SetNome is private, so the name can only be given at construction or by the database
-        /// load.
+        /// SetNome is private; the name is given at construction, by the database load or through
+        /// the public setter.
         /// </summary>
         private void SetNome(string nome)
         {
