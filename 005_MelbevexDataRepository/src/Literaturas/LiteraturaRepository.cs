@@ -29,9 +29,10 @@ namespace Melbevex.Data.Repository.Literaturas
 
         public int CountAll(Guid usuarioId, Expression<Func<Literatura, bool>> param = null, Guid? categoriaId = null)
         {
-            // Any caller-supplied param is discarded and rebuilt from categoriaId. A real category
+            // The caller-supplied param narrows the rows chosen by categoriaId. A real category
             // id filters by that category; FakeCategoriaObrigatorios selects the user's mandatory
             // documents; null or Guid.Empty selects documents with no category.
+            var filtro = param ?? (x => true);
             if (categoriaId != null && categoriaId != MelbevexConstants.FakeCategoriaObrigatorios && categoriaId != Guid.Empty)
             {
                 param = x => x.UsuarioId == usuarioId && x.CategoriaDaLiteraturaId == categoriaId.Value;
@@ -46,11 +47,12 @@ namespace Melbevex.Data.Repository.Literaturas
             }
             // Count runs in SQL, so it covers the same rows GetAll returns for the same
             // categoriaId.
-            return _connection.Table<Literatura>().Where(param).Count();
+            return _connection.Table<Literatura>().Where(param).Where(filtro).Count();
         }
 
         public List<Literatura> GetAll(Guid usuarioId, Expression<Func<Literatura, bool>> param = null, Guid? categoriaId = null)
         {
+            var filtro = param ?? (x => true);
             if (categoriaId != null && categoriaId != MelbevexConstants.FakeCategoriaObrigatorios && categoriaId != Guid.Empty)
             {
                 param = x => x.UsuarioId == usuarioId && x.CategoriaDaLiteraturaId == categoriaId.Value;
@@ -65,7 +67,7 @@ namespace Melbevex.Data.Repository.Literaturas
             }
             // GetAllWithChildren also loads the related entities of each document, not just the
             // document row.
-            return _connection.GetAllWithChildren(param);
+            return _connection.GetAllWithChildren(param).Where(filtro.Compile()).ToList();
         }
 
         public List<Literatura> GetAll(Guid usuarioId, Expression<Func<Literatura, bool>> param = null)
@@ -76,6 +78,7 @@ namespace Melbevex.Data.Repository.Literaturas
 
         public List<Literatura> GetAllPaginado(Guid usuarioId, Expression<Func<Literatura, bool>> param = null, Guid? categoriaId = null, int page = 0, int pageSize = 0)
         {
+            var filtro = param ?? (x => true);
             if (categoriaId != null && categoriaId != MelbevexConstants.FakeCategoriaObrigatorios && categoriaId != Guid.Empty)
             {
                 param = x => x.UsuarioId == usuarioId && x.CategoriaDaLiteraturaId == categoriaId.Value;
@@ -92,7 +95,7 @@ namespace Melbevex.Data.Repository.Literaturas
             // happens after Skip/Take, so only the current page is sorted. Example: page 2 with
             // pageSize 10 skips 20 rows and keeps up to 10. With pageSize 0 the result is always
             // empty. Each row is copied with Extensao lower-cased.
-            return _connection.GetAllWithChildren(param).Skip(page * pageSize).Take(pageSize).OrderBy(x => x.Nome).Select(s => new Literatura(s.Id, s.UsuarioId, s.CaminhoDaLiteratura, s.NomeComExtensao, s.Extensao.ToLower(), s.ContaId, s.DataDeCadastro, s.Sync, s.Nome, s.CategoriaDaLiteraturaId, s.Obrigatoria, s.Hash)).ToList();
+            return _connection.GetAllWithChildren(param).Where(filtro.Compile()).Skip(page * pageSize).Take(pageSize).OrderBy(x => x.Nome).Select(s => new Literatura(s.Id, s.UsuarioId, s.CaminhoDaLiteratura, s.NomeComExtensao, s.Extensao.ToLower(), s.ContaId, s.DataDeCadastro, s.Sync, s.Nome, s.CategoriaDaLiteraturaId, s.Obrigatoria, s.Hash)).ToList();
         }
 
         public Literatura GetById(Guid contaId)
