@@ -78,10 +78,9 @@ namespace Melbevex.Applications.Services.Prescritores
         {
             filtroDto = filtroDto ?? new FiltroPrescritorDto();           
 
-            // The filter text is not lowered here, only the stored name is, so filter text with
-            // uppercase letters never matches on name.
+            // Both the stored name and the filter text are lowered, so the name match ignores case.
             return Mapper.Map<List<Prescritor>, List<PrescritorDto>>
-                (_repository.GetAllPaginado(usuarioId, x => (x.UsuarioId == usuarioId && x.Nome.ToLower().Contains(filtroDto.Nome)) || (x.UsuarioId == usuarioId && x.Sync), page, pageSize));
+                (_repository.GetAllPaginado(usuarioId, x => (x.UsuarioId == usuarioId && x.Nome.ToLower().Contains(filtroDto.Nome.ToLower())) || (x.UsuarioId == usuarioId && x.Sync), page, pageSize));
         }
 
         /// <summary>
@@ -90,7 +89,7 @@ namespace Melbevex.Applications.Services.Prescritores
         public List<PrescritorDto> GetAll(Guid usuarioId, FiltroPrescritorDto filtroDto = null)
         {
             filtroDto = filtroDto ?? new FiltroPrescritorDto();
-            return Mapper.Map<List<Prescritor>, List<PrescritorDto>>(_repository.GetAll(usuarioId, x => (x.UsuarioId == usuarioId && x.Nome.ToLower().Contains(filtroDto.Nome)) || (x.UsuarioId == usuarioId && x.Sync)));
+            return Mapper.Map<List<Prescritor>, List<PrescritorDto>>(_repository.GetAll(usuarioId, x => (x.UsuarioId == usuarioId && x.Nome.ToLower().Contains(filtroDto.Nome.ToLower())) || (x.UsuarioId == usuarioId && x.Sync)));
         }
 
         /// <summary>
@@ -132,7 +131,7 @@ namespace Melbevex.Applications.Services.Prescritores
         public int CountPrescritores(Guid usuarioId, FiltroPrescritorDto filtroDto)
         {
             filtroDto = filtroDto ?? new FiltroPrescritorDto();
-            return _repository.CountPrescritores(x => (x.UsuarioId == usuarioId && x.Nome.ToLower().Contains(filtroDto.Nome)) || (x.UsuarioId == usuarioId && x.Sync));
+            return _repository.CountPrescritores(x => (x.UsuarioId == usuarioId && x.Nome.ToLower().Contains(filtroDto.Nome.ToLower())) || (x.UsuarioId == usuarioId && x.Sync));
         }
 
         public List<HorarioPrescritor> GetMelhoresHorariosPrescritoresParaSync(Guid contaId)
