@@ -25,6 +25,7 @@ namespace Melbevex.Views
             // appears.
             BindingContext = new SelecionarPrescritorViewModel();
             Title = "Selecione um Prescritor";
+            ViewModel.LoadItemsCommand.Execute(null);
         }
 
         SelecionarPrescritorViewModel ViewModel => (SelecionarPrescritorViewModel)BindingContext;

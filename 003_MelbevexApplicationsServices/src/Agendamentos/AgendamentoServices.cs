@@ -93,7 +93,8 @@ namespace Melbevex.Applications.Services.Agendamentos
         }
 
         /// <summary>
-        /// Uses the same day widening and predicate as GetAll, so the count matches that list.
+        /// Uses the same day widening and predicate as GetAllWithChildrens, so the count matches the
+        /// paged list.
         /// </summary>
         public int CountAgendamentos(Guid usuarioId, FiltroAgendamentoDto filtroDto)
         {
@@ -102,7 +103,7 @@ namespace Melbevex.Applications.Services.Agendamentos
 
             return _repository.CountAll(x => x.UsuarioId == usuarioId &&
                                                         x.DataDoAgendamento >= filtroDto.DataInicial && x.DataDoAgendamento <= filtroDto.DataFinal &&
-                                                        (x.VisitaId == null || x.UsuarioId == usuarioId && x.Sync == false), filtroDto.Prescritor);
+                                                        x.VisitaId == null, filtroDto.Prescritor);
         }
 
         /// <summary>

@@ -78,13 +78,12 @@ namespace Melbevex.Data.Repository.Agendamentos
                 if (!string.IsNullOrWhiteSpace(prescritor))
                     query = query.Where(x => x.Prescritor != null && x.Prescritor.Nome != null && x.Prescritor.Nome.ToLower().Contains(prescritor.ToLower())).ToList();
 
-                // Paging happens before the sort, so a page is cut from load order and only sorted
-                // afterwards. qtd is a zero-based page index, for example qtd 2 and pageSize 10
-                // give records 21 to 30. A pageSize of 0 always returns an empty list.
-                query = query.Skip(qtd * pageSize).Take(pageSize).ToList();
+                // The page is cut from the sorted list. qtd is a zero-based page index, for example
+                // qtd 2 and pageSize 10 give records 21 to 30. A pageSize of 0 always returns an
+                // empty list.
+                query = query.OrderBy(x => x.Sync).ThenBy(x => x.DataDoAgendamento).Skip(qtd * pageSize).Take(pageSize).ToList();
             }
 
-            query = query.OrderBy(x => x.Sync).ThenBy(x => x.DataDoAgendamento).ToList();
             return query;
         }
 

@@ -21,6 +21,7 @@ namespace Melbevex.ViewModels.Visita
         {
             PrescritorSearchBar = String.Empty;
             Prescritores = new ObservableCollection<PrescritorViewModel>();
+            LoadItemsCommand = new Command(() => Task.Run(ExecuteLoadItemsCommand));
         }
 
         private ICommand _pesquisar;
