@@ -185,14 +185,14 @@ namespace Melbevex.Applications.Services.Prescritores
             }
 
             var foneRes = new Telefone();
-            // This phone also needs its object and takes its own Sync flag, not the prescriber's.
+            // This phone also needs its object.
             if (dto.TelefoneResidencialId != null && dto.TelefoneResidencial != null)
             {
                 foneRes = new TelefoneBuilder().WithContaId(dto.TelefoneResidencial.ContaId)
                                                .WithDataDeCadastro(dto.TelefoneResidencial.DataDeCadastro)
                                                .WithId(dto.TelefoneResidencial.Id)
                                                .WithNumero(dto.TelefoneResidencial.Numero)
-                                               .WithSync(dto.TelefoneResidencial.Sync).Build();
+                                               .WithSync(dto.Sync).Build();
 
             }
 
