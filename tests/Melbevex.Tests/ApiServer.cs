@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
 
 namespace Melbevex.Tests
 {
@@ -14,6 +17,14 @@ namespace Melbevex.Tests
         public ApiServer()
         {
             _app = MelbevexApi.MelbevexApiServer.Build(new[] { "--urls", "http://127.0.0.1:0" });
+            _app.Use(async (contexto, proximo) =>
+            {
+                contexto.Request.EnableBuffering();
+                var corpo = await new StreamReader(contexto.Request.Body).ReadToEndAsync();
+                contexto.Request.Body.Position = 0;
+                lock (Pedidos) Pedidos.Add((contexto.Request.Path.Value.TrimStart('/'), corpo));
+                await proximo();
+            });
             _app.StartAsync().GetAwaiter().GetResult();
             Url = _app.Urls.First() + "/";
             Environment.SetEnvironmentVariable("MELBEVEX_API_URL", Url);
@@ -21,6 +32,9 @@ namespace Melbevex.Tests
         }
 
         public string Url { get; }
+
+        /// <summary>The requests received, in order: route (no leading slash) and body.</summary>
+        public List<(string Rota, string Corpo)> Pedidos { get; } = new List<(string, string)>();
 
         public void Dispose()
         {
