@@ -36,7 +36,10 @@ public sealed class DataStore
     readonly object gate = new();
     readonly Dictionary<string, Dictionary<Guid, JsonObject>> tabelas = new();
     readonly List<JsonObject> estados = new(), ceps = new();
-    readonly Dictionary<string, (Guid UsuarioId, DateTimeOffset Expira)> tokens = new();
+    // Tokens are signed, not kept, so they stay valid across restarts as a real server's would.
+    static readonly byte[] ChaveDosTokens = Encoding.UTF8.GetBytes("melbevex-api-stub");
+
+    static string Assinar(string conteudo) => Convert.ToHexString(HMACSHA256.HashData(ChaveDosTokens, Encoding.UTF8.GetBytes(conteudo)));
 
     Dictionary<Guid, JsonObject> Tabela(string nome) =>
         tabelas.TryGetValue(nome, out var t) ? t : tabelas[nome] = new Dictionary<Guid, JsonObject>();
@@ -199,9 +202,9 @@ public sealed class DataStore
             var md5 = (string)usuario?["Senha"];
             if (md5 == null || !(string.Equals(senha, md5, StringComparison.OrdinalIgnoreCase) || Md5(senha) == md5.ToUpperInvariant()))
                 return null;
-            var token = Convert.ToHexString(RandomNumberGenerator.GetBytes(32));
             var agora = DateTimeOffset.Now;
-            tokens[token] = (Id(usuario), agora + TokenLifetime);
+            var conteudo = $"{Id(usuario):N}.{(agora + TokenLifetime).ToUnixTimeSeconds()}.{Convert.ToHexString(RandomNumberGenerator.GetBytes(8))}";
+            var token = conteudo + "." + Assinar(conteudo);
             // Local time with its offset: the app compares the expiry with the device's local clock (API.md §4.6).
             return new JsonObject
             {
@@ -217,18 +220,12 @@ public sealed class DataStore
         const string prefixo = "Bearer ";
         if (authorization == null || !authorization.StartsWith(prefixo, StringComparison.OrdinalIgnoreCase))
             return null;
-        var token = authorization.Substring(prefixo.Length).Trim();
+        var partes = authorization.Substring(prefixo.Length).Trim().Split('.');
+        if (partes.Length != 4 || Assinar(string.Join(".", partes, 0, 3)) != partes[3]
+            || DateTimeOffset.FromUnixTimeSeconds(long.Parse(partes[1])) <= DateTimeOffset.Now)
+            return null;
         lock (gate)
-        {
-            if (!tokens.TryGetValue(token, out var t))
-                return null;
-            if (t.Expira <= DateTimeOffset.Now)
-            {
-                tokens.Remove(token);
-                return null;
-            }
-            return Tabela("Usuarios").GetValueOrDefault(t.UsuarioId);
-        }
+            return Tabela("Usuarios").GetValueOrDefault(Guid.Parse(partes[0]));
     }
 
     // ---- sync -------------------------------------------------------------------------------------------------
