@@ -130,6 +130,25 @@ namespace Melbevex.Tests
         }
 
         [Fact]
+        public void AtualizarQueNaoConsegueGuardarOArquivoMostraOAlertaEmVezDoSucesso()
+        {
+            using (var s = new PhoneSession())
+            {
+                s.Entrar();
+                File.WriteAllText(Path.Combine(s.Db.Folder, "arquivos"), "");   // the phone's storage refuses the files
+                s.Run("menu Literaturas", "atualizar");
+                Assert.Equal("Ocorreu um erro ao sincronizar os dados, tente novamente", s.Alerta);
+
+                s.Run("responder", "linha (Sem Categoria)", "atualizar");
+                Assert.Single(s.Phone.Dialogs);
+                Assert.Equal("Ocorreu um erro ao sincronizar os dados, tente novamente", s.Alerta);
+                Assert.DoesNotContain("baixadas com sucesso", notificacoes.ToString());
+                using (var conexao = s.Db.Connect())
+                    Assert.Equal(0, conexao.Table<Literatura>().Count());
+            }
+        }
+
+        [Fact]
         public void HashNovoNoServidorBaixaALiteraturaDeNovo()
         {
             using (var s = ComLiteraturasBaixadas())

@@ -15,8 +15,8 @@ namespace Melbevex.Services
         }
 
         /// <summary>
-        /// Returns the saved path, or an empty string when no platform service exists or saving
-        /// throws.
+        /// Returns the saved path, or an empty string when no platform service exists; a failed
+        /// save throws to the caller.
         /// </summary>
         public string SalvarArquivo(byte[] arquivo, string nomeDoArquivoComExtensao)
         {
@@ -34,7 +34,7 @@ namespace Melbevex.Services
             }
             catch (Exception)
             {
-                return "";
+                throw;
             }
         }
     }

@@ -20,9 +20,9 @@ namespace Melbevex.Services
             {
                 using (var liberacaoService = new LiberacaoViewServices())
                 {
-                    // The permission request is not awaited, so the position lookup may start
-                    // before the user answers.
-                    liberacaoService.SolicitarPermissao();
+                    // The permission request is awaited, so the position lookup starts only
+                    // after the user answers.
+                    await liberacaoService.SolicitarPermissao();
                 }
 
                 var locator = CrossGeolocator.Current;

@@ -1,6 +1,7 @@
 using Plugin.Permissions;
 using Plugin.Permissions.Abstractions;
 using System;
+using System.Threading.Tasks;
 using Xamarin.Forms;
 
 namespace Melbevex.Services
@@ -15,9 +16,10 @@ namespace Melbevex.Services
         }
 
         /// <summary>
-        /// async void: callers cannot await it and exceptions are not returned to them.
+        /// Completes once the user has answered the prompts, so callers can await it before
+        /// reading the status.
         /// </summary>
-        public async void SolicitarPermissao()
+        public async Task SolicitarPermissao()
         {
             var storageStatus = await CrossPermissions.Current.CheckPermissionStatusAsync(Permission.Storage);
             // Storage is requested only when not granted; the rationale alert appears first when

@@ -9,6 +9,7 @@ using Plugin.Permissions.Abstractions;
 using SQLite;
 using System;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using Xamarin.Forms;
 
 namespace Melbevex.Services
@@ -25,14 +26,14 @@ namespace Melbevex.Services
         }
 
         /// <summary>
-        /// async void; callers get no completion or errors. The permission prompt runs without
-        /// awaiting, so the status read below may precede the user's answer.
+        /// Callers await it, so they get its completion and errors. The permission prompt is
+        /// awaited, so the status read below follows the user's answer.
         /// </summary>
-        public async void CriarLiteraturasAsync(UsuarioDto usuarioDto, List<LiteraturaApiDto> literaturasDaApi)
+        public async Task CriarLiteraturasAsync(UsuarioDto usuarioDto, List<LiteraturaApiDto> literaturasDaApi)
         {
             using (var liberacao = new LiberacaoViewServices())
             {
-                liberacao.SolicitarPermissao();
+                await liberacao.SolicitarPermissao();
             }
             var status = await CrossPermissions.Current.CheckPermissionStatusAsync(Permission.Storage);
             if (literaturasDaApi.Count > 0)
@@ -57,8 +58,7 @@ namespace Melbevex.Services
                                 // Token is read on each item, so it is refreshed if it expires
                                 // mid-download.
                                 literatura.Arquivo = salvarService.GetArquivoDaLiteratura(literatura, DadosDoUsuarioLogado.Token, (Guid)literatura.ArquivoId);
-                                // An empty path from a failed save is still passed on to the local
-                                // record.
+                                // A failed save throws, so no local record is made without its file.
                                 var caminho = arquivoService.SalvarArquivo(Convert.FromBase64String(literatura.Arquivo.ByteDoArquivo), literatura.Arquivo.Nome + "." + literatura.Arquivo.Extensao);
                                 literaturaSerice.AddOrEditLiteraturaDaApi(literatura, caminho, usuarioDto.ContaId, usuarioDto.Id);
                             }

@@ -73,7 +73,7 @@ namespace Melbevex.Views
             }
             // The download and local save run off the UI thread, so the spinner stays live; every
             // UI touch from here on goes through BeginInvokeOnMainThread.
-            Task.Run(() =>
+            Task.Run(async () =>
             {
                 try
                 {
@@ -86,10 +86,9 @@ namespace Melbevex.Views
                         // so the server can skip literature the device already has.
                         var idsList = literaturaServices.GetAllIds(DadosDoUsuarioLogado.UsuarioDto.Id);
                         var laudoSincronizarList = sincronizacaoServices.GetLiteraturas(DadosDoUsuarioLogado.UsuarioDto.Id, DadosDoUsuarioLogado.UsuarioDto.ContaId, DadosDoUsuarioLogado.Token, idsList);
-                        // This call is not awaited, so the success notification can show before
-                        // saving finishes, and errors thrown after its first await escape the
-                        // catch blocks below.
-                        literaturaSynViewServices.CriarLiteraturasAsync(DadosDoUsuarioLogado.UsuarioDto, laudoSincronizarList);
+                        // Awaited, so the success notification shows only after saving finishes
+                        // and its errors reach the catch blocks below.
+                        await literaturaSynViewServices.CriarLiteraturasAsync(DadosDoUsuarioLogado.UsuarioDto, laudoSincronizarList);
                         CrossLocalNotifications.Current.Show("Sincronização das Literaturas", "As Literaturas foram baixadas com sucesso.");
                     }
                 }

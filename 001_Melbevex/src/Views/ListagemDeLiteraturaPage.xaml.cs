@@ -101,7 +101,7 @@ namespace Melbevex.Views
 
             // The sync runs off the UI thread, so every UI change below goes through
             // BeginInvokeOnMainThread.
-            Task.Run(() =>
+            Task.Run(async () =>
             {
                 try
                 {
@@ -122,7 +122,7 @@ namespace Melbevex.Views
                                 token: DadosDoUsuarioLogado.Token,
                                 literaturasExistentes: idsLiteraturas);
 
-                        literaturaSynViewServices.CriarLiteraturasAsync(DadosDoUsuarioLogado.UsuarioDto, listaDtoLiteraturasSinc);
+                        await literaturaSynViewServices.CriarLiteraturasAsync(DadosDoUsuarioLogado.UsuarioDto, listaDtoLiteraturasSinc);
 
                         //notificacao
                         CrossLocalNotifications.Current.Show("Sincronização das Literaturas", "As Literaturas foram baixadas com sucesso.");
