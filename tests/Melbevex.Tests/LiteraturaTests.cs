@@ -117,8 +117,8 @@ namespace Melbevex.Tests
         {
             using (var s = ComLiteraturasBaixadas())
             {
-                s.Run("linha (Sem Categoria)", "linha Roteiro de visita");
-                Assert.Contains(s.Phone.Messages, m => m.StartsWith("[arquivo aberto]") && m.Contains("roteiro-de-visita.txt"));
+                s.Run("linha (Sem Categoria)", "linha Roteiro de visita", "linha Roteiro de visita");
+                Assert.Equal(2, s.Phone.Messages.Count(m => m.StartsWith("[arquivo aberto]") && m.Contains("roteiro-de-visita.txt")));
 
                 File.Delete(Path.Combine(s.Db.Folder, "arquivos", "Tabela-de-precos.pdf"));
                 s.Run("linha Tabela de preços 2025");

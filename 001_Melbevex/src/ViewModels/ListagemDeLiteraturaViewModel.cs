@@ -76,6 +76,7 @@ namespace Melbevex.ViewModels
 			}
 			catch (Exception ex)
 			{
+				Device.BeginInvokeOnMainThread(() => DependencyService.Get<IMessage>().LongAlert($"Ocorreu um erro ao carregar as literaturas. {ex.Message}"));
 			}
 			finally
 			{

@@ -78,6 +78,9 @@ namespace Melbevex.Views
                     ViewModel.ExecuteLoadItemsCommand();
                 }
             }
+
+            // Clearing the selection lets the same document be opened again with another tap.
+            LiteraturasListView.SelectedItem = null;
         }
 
         private void Syncronizar()
