@@ -63,6 +63,23 @@ namespace Melbevex.Tests
         }
 
         [Fact]
+        public void TiposDeObservacaoQueNaoCarregamMostramOAlertaAoAbrirAVisita()
+        {
+            using (var s = new PhoneSession())
+            {
+                s.Entrar();
+                s.Run("menu Visitas");
+                using (var conexao = s.Db.Connect())
+                {
+                    conexao.Execute("begin exclusive");   // the database is busy: reading the observation types fails
+                    s.Run("linha 1");
+                }
+                Assert.StartsWith("Problema ao abrir tela de visita.", s.Alerta);
+                Assert.Empty(s.Phone.Errors);
+            }
+        }
+
+        [Fact]
         public void FiltroPorDatasEPrescritorMostraSoEssasVisitas()
         {
             using (var s = new PhoneSession())

@@ -59,14 +59,14 @@ namespace Melbevex.Views
         /// </summary>
         private void Inicializar()
         {
-            try
+            // The view model is built inside a main-thread callback, so BindingContext is
+            // still null when the constructor returns. Anything that reads NovaVisitaViewModel
+            // before this callback runs gets null.
+            Task.Run(() =>
             {
-                // The view model is built inside a main-thread callback, so BindingContext is
-                // still null when the constructor returns. Anything that reads NovaVisitaViewModel
-                // before this callback runs gets null.
-                Task.Run(() =>
+                Device.BeginInvokeOnMainThread(() =>
                 {
-                    Device.BeginInvokeOnMainThread(() =>
+                    try
                     {
                         if (Edicao)
                         {
@@ -99,16 +99,16 @@ namespace Melbevex.Views
                             Prescritor = VisitaViewModel.Prescritor,
                             TiposDeObservacoes = ListarTiposDeObservacoes()
                         };
-                    });
+                    }
+                    catch (Exception ex)
+                    {
+                        Device.BeginInvokeOnMainThread(async () =>
+                        {
+                            await DisplayAlert("Erro Visita", $"Problema ao abrir tela de visita. {ex.Message}", "OK");
+                        });
+                    }
                 });
-            }
-            catch (Exception ex)
-            {
-                Device.BeginInvokeOnMainThread(async () =>
-                {
-                    await DisplayAlert("Erro Visita", $"Problema ao abrir tela de visita. {ex.Message}", "OK");
-                });
-            }
+            });
         }
 
         /// <summary>
@@ -126,13 +126,13 @@ namespace Melbevex.Views
             VisitaViewModel.DataDaVisita = NovaVisitaViewModel.DataDaVisita;
             VisitaViewModel.Observacoes = NovaVisitaViewModel.Observacoes;
 
-            // DataDeCadastro is reset to the current time on every edit, not kept from the
-            // original record.
+            // DataDeCadastro is kept from the original record; only DataDeAlteracao takes the
+            // edit time.
             var visitaDto = new VisitaDto
             {
                 ContaId = VisitaViewModel.ContaId,
                 DataDaVisita = NovaVisitaViewModel.DataDaVisita,
-                DataDeCadastro = DateTime.Now,
+                DataDeCadastro = VisitaViewModel.DataDeCadastro,
                 Id = VisitaViewModel.Id,
                 Observacoes = NovaVisitaViewModel.Observacoes,
                 PrescritorId = NovaVisitaViewModel.Prescritor.Id,
