@@ -8,8 +8,8 @@ namespace Melbevex.ViewModels
     {
         public LoginViewModel()
         {
-            // The command opens the reset page on a worker task; any failure to open the link is
-            // swallowed, so the user sees nothing happen.
+            // The command opens the reset page on a worker task; a failure to open the link is
+            // shown to the user as a message.
             EsqueceuASenhaURL = new Command
             (
                  () => Task.Run(() =>
@@ -20,6 +20,7 @@ namespace Melbevex.ViewModels
                      }
                      catch (Exception ex)
                      {
+                         Device.BeginInvokeOnMainThread(() => DependencyService.Get<Util.IMessage>().LongAlert($"Não foi possível abrir a página de recuperação de senha. {ex.Message}"));
                      }
                  })
              );

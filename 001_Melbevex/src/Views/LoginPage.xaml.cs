@@ -119,6 +119,7 @@ namespace Melbevex.Views
             catch (Exception)
             {
                 DisplayAlert("Autenticação", "Falha ao criar o banco de dados. Entre em contato com o administrador.", "OK");
+                return;
             }
 
             ViewModel.Loading();
