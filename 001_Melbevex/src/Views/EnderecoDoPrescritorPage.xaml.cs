@@ -58,10 +58,10 @@ namespace Melbevex.Views
                         ViewModel.EnderecoComercial.Complemento = cep.Complemento;
                         ViewModel.EnderecoComercial.Cidade = cep.Localidade;
                         ViewModel.EnderecoComercial.Bairro = cep.Bairro;
-                        // FirstOrDefault gives null when no state matches the returned UF, and the
-                        // next line reads CodigoIbge from that result.
+                        // FirstOrDefault gives null when no state matches the returned UF (an unknown
+                        // CEP); the address then has no state (EstadoId 0).
                         ViewModel.SelectedEstadoComercial = ViewModel.Estados.FirstOrDefault(x => x.Uf == cep.UF);
-                        ViewModel.EnderecoComercial.EstadoId = ViewModel.SelectedEstadoComercial.CodigoIbge;
+                        ViewModel.EnderecoComercial.EstadoId = ViewModel.SelectedEstadoComercial?.CodigoIbge ?? 0;
                     }
                 }
             });
@@ -147,7 +147,7 @@ namespace Melbevex.Views
                         ViewModel.EnderecoResidencial.Cidade = cep.Localidade;
                         ViewModel.EnderecoResidencial.Bairro = cep.Bairro;
                         ViewModel.SelectedEstadoResidencial = ViewModel.Estados.FirstOrDefault(x => x.Uf == cep.UF);
-                        ViewModel.EnderecoResidencial.EstadoId = ViewModel.SelectedEstadoResidencial.CodigoIbge;
+                        ViewModel.EnderecoResidencial.EstadoId = ViewModel.SelectedEstadoResidencial?.CodigoIbge ?? 0;
                     }
                 }
             });
