@@ -4,6 +4,8 @@ using Melbevex.Applications.Services.HorariosPrescritores;
 using Melbevex.Applications.Services.Prescritores;
 using Melbevex.Applications.Services.Prescritores.Dtos;
 using Melbevex.Applications.Services.Telefones.Dtos;
+using Melbevex.Applications.Services.Tokens;
+using Melbevex.Applications.Services.Tokens.Dtos;
 using Melbevex.Applications.Services.Usuarios;
 using Xunit;
 
@@ -54,6 +56,24 @@ namespace Melbevex.Tests
                 Assert.Equal("08:00", lido.MelhoresHorarios.SegundaHorarioDaManha);
                 Assert.Equal(1, services.CountPrescritores(usuarioId, new FiltroPrescritorDto { Nome = "souza" }));
                 Assert.Single(services.GetListaPaginada(usuarioId, new FiltroPrescritorDto { Nome = "souza" }, 0, 20));
+            }
+        }
+
+        [Fact]
+        public void LoginOfflineEUsuarioLogadoDeixamAConexaoDoServicoAberta()
+        {
+            var db = new TestDb();
+            var usuario = db.AddUsuario("rep@melbevex.test", "senha123");
+
+            using (var services = new UsuarioServices(db.Connect()))
+            {
+                services.FazerLogin("rep@melbevex.test", "senha123", true);
+                Assert.True(services.TemUsuarioNoBanco());
+
+                using (var tokens = new TokenServices(db.Connect()))
+                    tokens.Add(new TokenDto { Autenticado = true, DataDeCriacao = DateTime.Now, DataDeExpiracao = DateTime.Now.AddHours(1), TokenDeAcesso = "t", UsuarioId = usuario.Id });
+                Assert.Equal("t", services.GetUsuarioLogado(false).UltimoToken.TokenDeAcesso);
+                Assert.Equal(usuario.Id, services.GetById(usuario.Id).Id);
             }
         }
     }

@@ -1,8 +1,10 @@
+using System;
 using System.Linq;
 using Melbevex.Applications.Services.Agendamentos;
 using Melbevex.Applications.Services.Prescritores;
 using Melbevex.Applications.Services.Prescritores.Dtos;
 using Melbevex.Applications.Services.Sincronizacoes;
+using Melbevex.Applications.Services.Tokens;
 using Melbevex.Applications.Services.Usuarios;
 using Melbevex.Applications.Services.Visitas;
 using Xunit;
@@ -65,6 +67,29 @@ namespace Melbevex.Tests
                     services.FazerLogin(ApiServer.Email, ApiServer.Senha, false, true);
                 using (var services = new PrescritorServices(outro.Connect()))
                     Assert.Equal("Nome Alterado", services.GetById(prescritor.Id, true).Nome);
+            }
+        }
+
+        [Fact]
+        public void LoginOnlineERenovacaoDoTokenDeixamAConexaoDoServicoAberta()
+        {
+            using (new ApiServer())
+            {
+                var db = new TestDb();
+                Applications.Services.Usuarios.Dtos.UsuarioDto usuario;
+                using (var services = new UsuarioServices(db.Connect()))
+                {
+                    usuario = services.FazerLogin(ApiServer.Email, ApiServer.Senha, true, true);
+                    Assert.True(services.TemUsuarioNoBanco());
+                }
+
+                using (var conexao = db.Connect())
+                    conexao.Execute("update Token set DataDeExpiracao = ?", DateTime.Now.AddHours(-1));
+                using (var tokens = new TokenServices(db.Connect()))
+                {
+                    var novo = tokens.GetUltimoTokenDoUsuario(usuario.Id, true);
+                    Assert.Equal(novo.TokenDeAcesso, tokens.GetUltimoTokenDoUsuario(usuario.Id, false).TokenDeAcesso);
+                }
             }
         }
     }

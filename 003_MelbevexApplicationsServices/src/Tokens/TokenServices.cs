@@ -85,46 +85,45 @@ namespace Melbevex.Applications.Services.Tokens
             if (isConnected)
             {
                 // The user record supplies the stored e-mail and password used to log in again.
-                using (UsuarioServices usuarioServices = new UsuarioServices(_context))
+                // Shares this service's connection, so it is not disposed here: that would close it.
+                UsuarioServices usuarioServices = new UsuarioServices(_context);
+                var usuario = usuarioServices.GetById(usuarioId);
+
+                try
                 {
-                    var usuario = usuarioServices.GetById(usuarioId);
-
-                    try
+                    // No access token is passed to the client because this request is the
+                    // login itself.
+                    using (HttpClient client = new ComunicacaoApi(null).GetHttpClient())
                     {
-                        // No access token is passed to the client because this request is the
-                        // login itself.
-                        using (HttpClient client = new ComunicacaoApi(null).GetHttpClient())
+                        var loginDto = new LoginDto
                         {
-                            var loginDto = new LoginDto
-                            {
-                                Login = usuario.Email,
-                                Senha = usuario.Senha
-                            };
+                            Login = usuario.Email,
+                            Senha = usuario.Senha
+                        };
 
-                            var content = new StringContent(JsonConvert.SerializeObject(loginDto), Encoding.UTF8, "application/json");
-                            // Blocks on the async call with .Result; calling this from a UI thread
-                            // can stall that thread.
-                            var response = client.PostAsync(MelbevexConstants.UrlLogin, content).Result;
-                            token = JsonConvert.DeserializeObject<TokenDto>(response.Content.ReadAsStringAsync().Result);
+                        var content = new StringContent(JsonConvert.SerializeObject(loginDto), Encoding.UTF8, "application/json");
+                        // Blocks on the async call with .Result; calling this from a UI thread
+                        // can stall that thread.
+                        var response = client.PostAsync(MelbevexConstants.UrlLogin, content).Result;
+                        token = JsonConvert.DeserializeObject<TokenDto>(response.Content.ReadAsStringAsync().Result);
 
-                            // A response with Autenticado false falls through to the "cannot
-                            // authenticate" exception below.
-                            if (token.Autenticado)
-                            {
-                                // Add overwrites the token's Id with a new Guid before saving it,
-                                // and the caller gets that same object back.
-                                Add(token);
-                                return token;
-                            }
+                        // A response with Autenticado false falls through to the "cannot
+                        // authenticate" exception below.
+                        if (token.Autenticado)
+                        {
+                            // Add overwrites the token's Id with a new Guid before saving it,
+                            // and the caller gets that same object back.
+                            Add(token);
+                            return token;
                         }
                     }
-                    catch (Exception)
-                    {
-                        // Every failure inside the try is replaced by this message, including a
-                        // null user or a response that is not a token, so the original error is
-                        // lost.
-                        throw new AppException("Ocorreu um erro ao conectar no servidor para gerar o token de autenticação.");
-                    }
+                }
+                catch (Exception)
+                {
+                    // Every failure inside the try is replaced by this message, including a
+                    // null user or a response that is not a token, so the original error is
+                    // lost.
+                    throw new AppException("Ocorreu um erro ao conectar no servidor para gerar o token de autenticação.");
                 }
             }
            

@@ -77,8 +77,9 @@ namespace Melbevex.Applications.Services.Usuarios
         public UsuarioDto FazerLogin(string email, string senha, bool manterConectado)
         {
             using (var servico = new MD5Services())
-            using (var _usuarioServices = new UsuarioServices(_context))
             {
+                // Shares this service's connection, so it is not disposed here: that would close it.
+                var _usuarioServices = new UsuarioServices(_context);
                 var senhaEncriptada = servico.Gerar(senha ?? string.Empty);
                 var usuario = _repository.FazerLogin(email, senhaEncriptada);
                 var response = Mapper.Map<Usuario, UsuarioDto>(usuario);
@@ -100,17 +101,18 @@ namespace Melbevex.Applications.Services.Usuarios
         public UsuarioDto FazerLogin(string email, string senha, bool manterConectado, bool isConnected)
         {
             using (var servico = new MD5Services())
-            using (var _visitaServices = new VisitaServices(_context))
-            using (var _prescritorServices = new PrescritorServices(_context))
-            using (var _agendamentoServices = new AgendamentoServices(_context))
-            using (var _tipoObservacaoServices = new TipoDeObservacaoServices(_context))
-            using (var _usuarioServices = new UsuarioServices(_context))
-            using (var _contaServices = new ContaServices(_context))
-            using (var _tokenServices = new TokenServices(_context))
-            using (var _vendaServices = new VendaServices(_context))
-            using (var _estadoServices = new EstadoServices(_context))
-            using (var _categoriaDaLiteraturaServices = new CategoriaDaLiteraturaServices(_context))
             {
+                // These share this service's connection, so they are not disposed here: that would close it.
+                var _visitaServices = new VisitaServices(_context);
+                var _prescritorServices = new PrescritorServices(_context);
+                var _agendamentoServices = new AgendamentoServices(_context);
+                var _tipoObservacaoServices = new TipoDeObservacaoServices(_context);
+                var _usuarioServices = new UsuarioServices(_context);
+                var _contaServices = new ContaServices(_context);
+                var _tokenServices = new TokenServices(_context);
+                var _vendaServices = new VendaServices(_context);
+                var _estadoServices = new EstadoServices(_context);
+                var _categoriaDaLiteraturaServices = new CategoriaDaLiteraturaServices(_context);
                 var senhaEncriptada = servico.Gerar(senha ?? "");
                 var usuario = _repository.FazerLogin(email, senhaEncriptada);
                 var response = Mapper.Map<Usuario, UsuarioDto>(usuario);
@@ -148,14 +150,13 @@ namespace Melbevex.Applications.Services.Usuarios
         public UsuarioDto GetUsuarioLogado(bool isConnected )
         {
             var usuario = _repository.GetUsuarioLogado();
-            using (var _tokenServices = new TokenServices(_context))
+            // Shares this service's connection, so it is not disposed here: that would close it.
+            var _tokenServices = new TokenServices(_context);
+            if (usuario != null)
             {
-                if (usuario != null)
-                {
-                    var token = Mapper.Map<Usuario, UsuarioDto>(usuario);
-                    token.UltimoToken = _tokenServices.GetUltimoTokenDoUsuario(token.Id, isConnected);
-                    return token;
-                }
+                var token = Mapper.Map<Usuario, UsuarioDto>(usuario);
+                token.UltimoToken = _tokenServices.GetUltimoTokenDoUsuario(token.Id, isConnected);
+                return token;
             }
             return null;
         }
