@@ -76,5 +76,36 @@ namespace Melbevex.Tests
                 Assert.Equal(usuario.Id, services.GetById(usuario.Id).Id);
             }
         }
+
+        [Fact]
+        public void PrescritorLidoSemFilhosEditadoGuardaOsTelefones()
+        {
+            var db = new TestDb();
+            var dto = new PrescritorDto
+            {
+                Id = Guid.NewGuid(), Nome = "Ana Souza", UsuarioId = Guid.NewGuid(), ContaId = TestDb.ContaId, Ativo = true, DataDeCadastro = DateTime.Now,
+                Celular = new TelefoneDto { Id = Guid.NewGuid(), Numero = "9999999", ContaId = TestDb.ContaId },
+                Telefone = new TelefoneDto { Id = Guid.NewGuid(), Numero = "3333333", ContaId = TestDb.ContaId },
+                EnderecoComercial = new EnderecoDto { Id = Guid.NewGuid(), Rua = "Rua A", Numero = 10, ContaId = TestDb.ContaId },
+            };
+            dto.CelularId = dto.Celular.Id;
+            dto.TelefoneId = dto.Telefone.Id;
+            dto.EnderecoComercialId = dto.EnderecoComercial.Id;
+            using (var services = new PrescritorServices(db.Connect()))
+                services.Add(dto);
+
+            using (var services = new PrescritorServices(db.Connect()))
+            {
+                var lido = services.GetById(dto.Id);
+                lido.Nome = "Ana Souza Lima";
+                Assert.True(services.Edit(lido));
+
+                var editado = services.GetById(dto.Id, true);
+                Assert.Equal("Ana Souza Lima", editado.Nome);
+                Assert.Equal("9999999", editado.Celular.Numero);
+                Assert.Equal("3333333", editado.Telefone.Numero);
+                Assert.Equal("Rua A", editado.EnderecoComercial.Rua);
+            }
+        }
     }
 }

@@ -157,14 +157,13 @@ namespace Melbevex.Applications.Services.Prescritores
         }
 
         /// <summary>
-        /// Rebuilds the entity from the DTO. Each child starts as an empty object and is built only
-        /// when its id is set.
+        /// Rebuilds the entity from the DTO. Each child is built only when both its id and its object
+        /// are set; a DTO read without its children keeps the child ids and leaves those rows as they are.
         /// </summary>
         public Prescritor MontarEntidade(PrescritorDto dto)
         {
             var celular = new Telefone();
-            // Only the id is checked, so a set CelularId with a null Celular throws here.
-            if (dto.CelularId != null)
+            if (dto.CelularId != null && dto.Celular != null)
             {
                 celular = new TelefoneBuilder().WithContaId(dto.Celular.ContaId)
                                                 .WithDataDeCadastro(dto.Celular.DataDeCadastro)
@@ -174,8 +173,7 @@ namespace Melbevex.Applications.Services.Prescritores
             }
 
             var telefone = new Telefone();
-            // The same rule applies here: TelefoneId set with a null Telefone throws.
-            if (dto.TelefoneId != null)
+            if (dto.TelefoneId != null && dto.Telefone != null)
             {
                 telefone = new TelefoneBuilder().WithContaId(dto.Telefone.ContaId)
                                                 .WithDataDeCadastro(dto.Telefone.DataDeCadastro)
@@ -185,7 +183,6 @@ namespace Melbevex.Applications.Services.Prescritores
             }
 
             var foneRes = new Telefone();
-            // This phone also needs its object.
             if (dto.TelefoneResidencialId != null && dto.TelefoneResidencial != null)
             {
                 foneRes = new TelefoneBuilder().WithContaId(dto.TelefoneResidencial.ContaId)
@@ -196,8 +193,6 @@ namespace Melbevex.Applications.Services.Prescritores
 
             }
 
-            // Unlike the phones, the addresses are passed to the builder even when empty, never as
-            // null.
             var enderecoComercial = new Endereco();
             if (dto.EnderecoComercialId != null && dto.EnderecoComercial != null)
             {
@@ -255,20 +250,20 @@ namespace Melbevex.Applications.Services.Prescritores
                                                     .WithCrm(dto.Crm)
                                                     .WithDocumentoDeIdentidade(dto.DocumentoDeIdentidade)
                                                     .WithCpfCnpj(dto.CpfCnpj)
-                                                    .WithCelular(dto.CelularId != null ? celular : null)
+                                                    .WithCelular(dto.CelularId != null && dto.Celular != null ? celular : null)
                                                     .WithContaId(dto.ContaId)
                                                     .WithDataDeCadastro(dto.DataDeCadastro)
                                                     .WithEmail(dto.Email)
-                                                    .WithEnderecoComercial(enderecoComercial)
+                                                    .WithEnderecoComercial(dto.EnderecoComercialId != null && dto.EnderecoComercial != null ? enderecoComercial : null)
                                                     .WithHorarioAbertura(dto.HorarioAbertura)
                                                     .WithHorarioFechamento(dto.HorarioFechamento)
-                                                    .WithEnderecoResidencial(enderecoResidencial)
-                                                    .WithMelhoresHorarios(dto.MelhoresHorariosId != null ? melhorHorario : null)
+                                                    .WithEnderecoResidencial(dto.EnderecoResidencialId != null && dto.EnderecoResidencial != null ? enderecoResidencial : null)
+                                                    .WithMelhoresHorarios(dto.MelhoresHorariosId != null && dto.MelhoresHorarios != null ? melhorHorario : null)
                                                     .WithId(dto.Id)
                                                     .WithSecretaria(dto.Secretaria)
                                                     .WithSync(dto.Sync)
-                                                    .WithTelefone(dto.TelefoneId != null ? telefone : null)
-                                                    .WithTelefoneResidencial(dto.TelefoneResidencialId != null ? foneRes : null)
+                                                    .WithTelefone(dto.TelefoneId != null && dto.Telefone != null ? telefone : null)
+                                                    .WithTelefoneResidencial(dto.TelefoneResidencialId != null && dto.TelefoneResidencial != null ? foneRes : null)
                                                     .WithUsuarioId(dto.UsuarioId)
                                                     .WithAtivo(dto.Ativo)
                                                     .WithUsuarioDeCadastroId(dto.UsuarioDeCadastroId)
@@ -279,6 +274,12 @@ namespace Melbevex.Applications.Services.Prescritores
                                                     .WithLatitude(dto.Latitude)
                                                     .WithLongitude(dto.Longitude)
                                                     .Build();
+            prescritor.CelularId = dto.CelularId;
+            prescritor.TelefoneId = dto.TelefoneId;
+            prescritor.TelefoneResidencialId = dto.TelefoneResidencialId;
+            prescritor.EnderecoComercialId = dto.EnderecoComercialId;
+            prescritor.EnderecoResidencialId = dto.EnderecoResidencialId;
+            prescritor.MelhoresHorariosId = dto.MelhoresHorariosId;
             return prescritor;
         }
 
