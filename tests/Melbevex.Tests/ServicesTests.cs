@@ -1,4 +1,6 @@
 using System;
+using Melbevex.Applications.Services.Agendamentos;
+using Melbevex.Applications.Services.Agendamentos.Dtos;
 using Melbevex.Applications.Services.Enderecos.Dtos;
 using Melbevex.Applications.Services.HorariosPrescritores;
 using Melbevex.Applications.Services.Prescritores;
@@ -105,6 +107,20 @@ namespace Melbevex.Tests
                 Assert.Equal("9999999", editado.Celular.Numero);
                 Assert.Equal("3333333", editado.Telefone.Numero);
                 Assert.Equal("Rua A", editado.EnderecoComercial.Rua);
+            }
+        }
+
+        [Fact]
+        public void AgendamentosSemFiltroVemTodosDoUsuario()
+        {
+            var db = new TestDb();
+            var usuarioId = Guid.NewGuid();
+            var id = Guid.NewGuid();
+            using (var services = new AgendamentoServices(db.Connect()))
+            {
+                services.Add(new AgendamentoDto { Id = id, UsuarioId = usuarioId, PrescritorId = Guid.NewGuid(), ContaId = TestDb.ContaId, DataDoAgendamento = DateTime.Today.AddMonths(3), DataDeCadastro = DateTime.Now });
+                Assert.Equal(id, Assert.Single(services.GetAll(usuarioId)).Id);
+                Assert.Equal(id, Assert.Single(services.GetAllWithChildrens(usuarioId, pageSize: 20)).Id);
             }
         }
     }

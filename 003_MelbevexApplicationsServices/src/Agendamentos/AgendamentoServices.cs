@@ -74,6 +74,8 @@ namespace Melbevex.Applications.Services.Agendamentos
         #region Consultas
         public List<AgendamentoDto> GetAll(Guid usuarioId, FiltroAgendamentoDto filtroDto = null)
         {
+            // No filter means no date limit.
+            filtroDto = filtroDto ?? new FiltroAgendamentoDto { DataInicial = DateTime.MinValue, DataFinal = DateTime.MaxValue };
             // Widens the filter to whole days, e.g. D 14:30 to D 00:00:00 through D 23:59:59. This
             // writes back into the caller's filter object.
             filtroDto.DataFinal = new DateTime(filtroDto.DataFinal.Year, filtroDto.DataFinal.Month, filtroDto.DataFinal.Day, 23, 59, 59);
@@ -112,6 +114,7 @@ namespace Melbevex.Applications.Services.Agendamentos
         /// </summary>
         public List<AgendamentoDto> GetAllWithChildrens(Guid usuarioId, FiltroAgendamentoDto filtroDto = null, int qtd = 0, int pageSize = 0)
         {
+            filtroDto = filtroDto ?? new FiltroAgendamentoDto { DataInicial = DateTime.MinValue, DataFinal = DateTime.MaxValue };
             filtroDto.DataFinal = new DateTime(filtroDto.DataFinal.Year, filtroDto.DataFinal.Month, filtroDto.DataFinal.Day, 23, 59, 59);
             filtroDto.DataInicial = new DateTime(filtroDto.DataInicial.Year, filtroDto.DataInicial.Month, filtroDto.DataInicial.Day, 0, 0, 0);
 
@@ -179,7 +182,7 @@ namespace Melbevex.Applications.Services.Agendamentos
 
         private void ValidarDto(AgendamentoDto dto)
         {
-            if (dto.PrescritorId == Guid.Empty)
+            if (dto == null || dto.PrescritorId == Guid.Empty)
             {
                 throw new AppException("O Prescritor deve ser preenchido.");
             }
