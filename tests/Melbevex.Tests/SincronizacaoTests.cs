@@ -190,17 +190,31 @@ namespace Melbevex.Tests
         }
 
         [Fact]
-        public void UmaFalhaNoMeioDoRecebimentoDesfazTudoSemAlerta()
+        public void UmaFalhaNoMeioDoRecebimentoDesfazTudoEMostraOAlerta()
         {
             using var s = new PhoneSession();
             s.Entrar();
             AlterarNoServidor(s.Api);
             Consulta(s.Db, "create trigger falha before update on Venda begin select raise(abort, 'falha'); end");
             Assert.DoesNotContain(NoServidor, s.Run(Sincronizar("Enviar e receber")));
-            Assert.Null(s.Alerta);
+            Assert.Equal("Ocorreu um erro ao sincronizar os dados, tente novamente", s.Alerta);
 
+            s.Run("responder OK");
             Consulta(s.Db, "drop trigger falha");
             Assert.Contains(NoServidor, s.Run(Sincronizar("Enviar e receber")));
+        }
+
+        [Fact]
+        public void RecebimentoRecusadoPeloServidorMostraOAlerta()
+        {
+            using var s = new PhoneSession();
+            s.Entrar();
+            AlterarNoServidor(s.Api);
+            DadosDoUsuarioLogado.UsuarioDto.UltimoToken.TokenDeAcesso = "recusado";
+            var antes = s.Api.Pedidos.Count;
+            Assert.DoesNotContain(NoServidor, s.Run(Sincronizar("Enviar e receber")));
+            Assert.Equal(new[] { "sync/receber-atualizacoes" }, Rotas(s, antes));
+            Assert.Equal("O Servidor retornou status de erro. Token de acesso ausente, inválido ou expirado.", s.Alerta);
         }
 
         [Fact]

@@ -231,7 +231,7 @@ namespace Melbevex.Applications.Services.Sincronizacoes
                     }), Encoding.UTF8, "application/json");
 
                     var response = client.PostAsync(MelbevexConstants.UrlSyncReceberAtualizacoes, content).Result;
-                    // A non-success status writes nothing but still commits the empty transaction.
+                    // A non-success status throws below, like EnviarDados, so the caller shows it.
                     if (response.IsSuccessStatusCode)
                     {
                         var result = JsonConvert.DeserializeObject<SincronizacaoDto>(response.Content.ReadAsStringAsync().Result);
@@ -250,6 +250,10 @@ namespace Melbevex.Applications.Services.Sincronizacoes
                         _vendaServices.AddOrEditAll(result.Vendas);
                         _categoriaDaLiteraturaServices.AddOrEditAll(result.CategoriaDasLiteraturas);
                     }
+                    else
+                    {
+                        throw new AppException("O Servidor retornou status de erro. " + (response.Content.ReadAsStringAsync().Result ?? string.Empty));
+                    }
 
                     // Only commits after every write succeeded; any exception above rolls back
                     // everything since BeginTransaction.
@@ -258,13 +262,14 @@ namespace Melbevex.Applications.Services.Sincronizacoes
                 catch (AppException)
                 {
 
-                    // Errors are swallowed after the rollback, so callers cannot tell whether the
-                    // sync ran.
+                    // The error goes on to the caller after the rollback, so it can show it.
                     _context.Rollback();
+                    throw;
                 }
                 catch (Exception)
                 {
                     _context.Rollback();
+                    throw;
                 }
             }
         }
