@@ -218,6 +218,17 @@ namespace Melbevex.Tests
         }
 
         [Fact]
+        public void ListaDeLiteraturasRecusadaPeloServidorMostraOAlerta()
+        {
+            using var s = new PhoneSession();
+            s.Entrar();
+            s.Run("menu Literaturas");
+            DadosDoUsuarioLogado.UsuarioDto.UltimoToken.TokenDeAcesso = "recusado";
+            s.Run("atualizar");
+            Assert.Equal("O Servidor retornou status de erro. Token de acesso ausente, inválido ou expirado.", s.Alerta);
+        }
+
+        [Fact]
         public void AJanelaDoTempoSyncAppLimitaAsVisitasInformadasAoServidor()
         {
             using var s = new PhoneSession();

@@ -137,8 +137,8 @@ namespace Melbevex.Applications.Services.Sincronizacoes
 
         public List<LiteraturaApiDto> GetLiteraturas(Guid usuarioId, Guid contaId, string token, List<LiteraturaSincronizadaDto> literaturasExistentes)
         {
-            // Every failure and every non-success status produce an empty list, so callers cannot
-            // tell "no new literature" from an error.
+            // A failure or a non-success status goes on to the caller, so it is not taken for "no
+            // new literature".
             try
             {
                 using (HttpClient client = new ComunicacaoApi(token).GetHttpClient())
@@ -156,10 +156,12 @@ namespace Melbevex.Applications.Services.Sincronizacoes
                         var result = JsonConvert.DeserializeObject<List<LiteraturaApiDto>>(response.Content.ReadAsStringAsync().Result);
                         return result;
                     }
+                    throw new AppException("O Servidor retornou status de erro. " + (response.Content.ReadAsStringAsync().Result ?? string.Empty));
                 }
             }
             catch (Exception)
             {
+                throw;
             }
 
             return new List<LiteraturaApiDto>();
