@@ -95,10 +95,12 @@ namespace Melbevex.Data.Repository.Prescritores
         {
             lock (_locker)
             {
-                // Throws a NullReferenceException below when no Prescritor has this Id, because
-                // result is used without a null check.
+                // Returns null when no Prescritor has this Id.
                 var result = _connection.Table<Prescritor>().Where(x => x.Id == prescritorId)
                                                             .FirstOrDefault();
+                if (result == null)
+                    return null;
+
                 // Phone Ids are nullable and are only looked up when set; address and best-hours
                 // Ids are always looked up, leaving the property null when no row matches.
                 if (result.TelefoneId.HasValue)
@@ -124,7 +126,7 @@ namespace Melbevex.Data.Repository.Prescritores
         /// </summary>
         public int CountPrescritores(Expression<Func<Prescritor, bool>> param = null)
         {
-            var result = _connection.Table<Prescritor>().Where(param).Count();
+            var result = _connection.Table<Prescritor>().Where(param ?? (x => true)).Count();
             return result;
         }
 
@@ -188,25 +190,25 @@ namespace Melbevex.Data.Repository.Prescritores
         {
             lock (_locker)
             {
-                // Children use plain Insert even in this update path, so an existing child row
-                // makes it fail; the list overload and Update use InsertOrReplace instead.
+                // Children are upserted like in the list overload and Update, so an existing
+                // child row is replaced.
                 if (entity.Telefone != null)
-                    _connection.Insert(entity.Telefone);
+                    _connection.InsertOrReplace(entity.Telefone);
 
                 if (entity.Celular != null)
-                    _connection.Insert(entity.Celular);
+                    _connection.InsertOrReplace(entity.Celular);
 
                 if (entity.TelefoneResidencial != null)
-                    _connection.Insert(entity.TelefoneResidencial);
+                    _connection.InsertOrReplace(entity.TelefoneResidencial);
 
                 if (entity.EnderecoResidencial != null)
-                    _connection.Insert(entity.EnderecoResidencial);
+                    _connection.InsertOrReplace(entity.EnderecoResidencial);
 
                 if (entity.EnderecoComercial != null)
-                    _connection.Insert(entity.EnderecoComercial);
+                    _connection.InsertOrReplace(entity.EnderecoComercial);
 
                 if (entity.MelhoresHorarios != null)
-                    _connection.Insert(entity.MelhoresHorarios);
+                    _connection.InsertOrReplace(entity.MelhoresHorarios);
 
                 var result = _connection.InsertOrReplace(entity);
                 return result != -1 ? true : false;
