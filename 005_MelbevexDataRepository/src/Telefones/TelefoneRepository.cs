@@ -22,9 +22,7 @@ namespace Melbevex.Data.Repository.Telefones
         {
             _connection = connection;
 
-            // Checks the Prescritor table, not Telefone, so the Telefone table is only created
-            // here when Prescritor is missing too.
-            var info = _connection.GetTableInfo("Prescritor");
+            var info = _connection.GetTableInfo("Telefone");
 
             if (info.Count == 0)
             {
@@ -37,9 +35,8 @@ namespace Melbevex.Data.Repository.Telefones
         {
             lock (_locker)
             {
-                // Callers should pass a filter, since param defaults to null and is handed to
-                // Where as it stands.
-                return _connection.Table<Telefone>().Where(param).ToList();
+                // Without a filter every phone is returned.
+                return _connection.Table<Telefone>().Where(param ?? (x => true)).ToList();
             }
         }
 
