@@ -31,7 +31,7 @@ namespace Melbevex.Data.Repository.Usuarios
         {
             lock (_locker)
             {
-                return _connection.Table<TipoDeObservacao>().Where(param).Where(x => x.Excluido == false).ToList();
+                return _connection.Table<TipoDeObservacao>().Where(param ?? (x => true)).Where(x => x.Excluido == false).ToList();
             }
         }
 
@@ -45,7 +45,10 @@ namespace Melbevex.Data.Repository.Usuarios
 
         public bool Insert(TipoDeObservacao entity)
         {
-            return _connection.Insert(entity) != -1;
+            lock (_locker)
+            {
+                return _connection.Insert(entity) != -1;
+            }
         }
 
         public bool InsertOrUpdate(TipoDeObservacao entity)

@@ -22,7 +22,7 @@ namespace Melbevex.Data.Repository.Usuarios
         {
             lock (_locker)
             {
-                return _connection.Table<Token>().ToList();
+                return _connection.Table<Token>().Where(param ?? (x => true)).ToList();
             }
         }
 

@@ -37,7 +37,7 @@ namespace Melbevex.Data.Repository.Usuarios
         {
             lock (_locker)
             {
-                return _connection.Table<Usuario>().Where(x => x.ContaId == contaId).ToList();
+                return _connection.Table<Usuario>().Where(x => x.ContaId == contaId).Where(param ?? (x => true)).ToList();
             }
         }
 
