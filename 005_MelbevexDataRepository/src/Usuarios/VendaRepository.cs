@@ -1,3 +1,4 @@
+using Melbevex.Domain.Entities.Prescritores;
 using Melbevex.Domain.Entities.Vendas;
 using Melbevex.Domain.Entities.Visitas;
 using SQLite;
@@ -25,7 +26,12 @@ namespace Melbevex.Data.Repository.Usuarios
             lock (_locker)
             {
                 if (param == null)
-                    return new List<Venda>();
+                {
+                    // Sales carry no user, so without a filter the user's sales are those of the
+                    // user's prescribers; a caller's own param replaces this.
+                    var prescritoresDoUsuario = _connection.Table<Prescritor>().Where(x => x.UsuarioId == usuarioId).ToList().Select(x => x.Id).ToList();
+                    param = x => prescritoresDoUsuario.Contains(x.PrescritorId);
+                }
 
                 var result = _connection.GetAllWithChildren(param);
                 if (orderByDesc)
