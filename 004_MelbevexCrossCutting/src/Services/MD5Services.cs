@@ -20,6 +20,7 @@ namespace Melbevex.CrossCutting.Services
             byte[] bs = Encoding.ASCII.GetBytes(text);
             x.ComputeHash(bs);
             byte[] s = x.Hash;
+            x.Dispose();
             StringBuilder builder = new StringBuilder();
             for (int i = 0; i < s.Length; i++)
             {

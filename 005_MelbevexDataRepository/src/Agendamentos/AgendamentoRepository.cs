@@ -165,11 +165,14 @@ namespace Melbevex.Data.Repository.Agendamentos
             // produces "IN()".
             var strinBuilder = list.Select(x => "?");
 
-            // Ids are bound as strings to match how they are stored. This runs without the shared
-            // lock.
-            _connection.Execute(
-            $@"UPDATE Agendamento SET Sync=0 WHERE Id IN({string.Join(",", strinBuilder)}) ",
-            list.Select(x => (object)x.ToString()).ToArray());
+            // Ids are bound as strings to match how they are stored, under the shared lock like
+            // the other writes.
+            lock (_locker)
+            {
+                _connection.Execute(
+                $@"UPDATE Agendamento SET Sync=0 WHERE Id IN({string.Join(",", strinBuilder)}) ",
+                list.Select(x => (object)x.ToString()).ToArray());
+            }
         }
 
         public bool Update(Agendamento entity)
