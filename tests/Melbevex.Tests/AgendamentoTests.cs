@@ -192,5 +192,22 @@ namespace Melbevex.Tests
                 Assert.Equal(25, services.CountAgendamentos(usuarioId, filtro));
             }
         }
+
+        [Fact]
+        public void FalhaDoBancoAoCarregarAListaAvisaOUsuario()
+        {
+            using (var s = new PhoneSession())
+            {
+                s.Entrar();
+                using (var travado = s.Db.Connect())
+                {
+                    travado.Execute("begin exclusive");
+                    s.Run("menu Visitas", "menu Agendamentos");   // the reload fails: the database is locked
+                    travado.Execute("rollback");
+                }
+                Assert.Empty(s.Pagina<ListagemDeAgendamentosPage>().ViewModel.Agendamentos);
+                Assert.Contains("[toast] Ocorreu um erro ao carregar os agendamentos, tente novamente.", s.Phone.Messages);
+            }
+        }
     }
 }

@@ -100,6 +100,7 @@ namespace Melbevex.ViewModels
             }
             catch (Exception ex)
             {
+                Device.BeginInvokeOnMainThread(() => DependencyService.Get<IMessage>().LongAlert("Ocorreu um erro ao carregar os agendamentos, tente novamente."));
             }
             finally
             {

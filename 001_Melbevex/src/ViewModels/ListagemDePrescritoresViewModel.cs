@@ -81,6 +81,7 @@ namespace Melbevex.ViewModels
             }
             catch (Exception ex)
             {
+                Device.BeginInvokeOnMainThread(() => DependencyService.Get<IMessage>().LongAlert("Ocorreu um erro ao carregar os prescritores, tente novamente."));
             }
             finally
             {

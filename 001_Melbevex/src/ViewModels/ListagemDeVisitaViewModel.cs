@@ -105,6 +105,7 @@ namespace Melbevex.ViewModels
             }
             catch (Exception ex)
             {
+                Device.BeginInvokeOnMainThread(() => DependencyService.Get<IMessage>().LongAlert("Ocorreu um erro ao carregar as visitas, tente novamente."));
             }
             finally
             {

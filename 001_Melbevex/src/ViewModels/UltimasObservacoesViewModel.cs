@@ -71,6 +71,7 @@ namespace Melbevex.ViewModels
             }
             catch (Exception ex)
             {
+                Device.BeginInvokeOnMainThread(() => DependencyService.Get<IMessage>().LongAlert("Ocorreu um erro ao carregar os comentários, tente novamente."));
             }
             finally
             {

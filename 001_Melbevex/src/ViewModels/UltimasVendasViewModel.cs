@@ -21,7 +21,7 @@ namespace Melbevex.ViewModels
         {
             Vendas = new ObservableCollection<VendaViewModel>();
             Prescritor = prescritor;
-            // The load runs on a worker thread, and any exception it raises is discarded.
+            // The load runs on a worker thread; ExecuteLoadItemsCommand shows its own errors.
             LoadItemsCommand = new Command(() => Task.Run(() =>
             {
                 try
@@ -69,6 +69,7 @@ namespace Melbevex.ViewModels
             }
             catch (Exception ex)
             {
+                Device.BeginInvokeOnMainThread(() => DependencyService.Get<IMessage>().LongAlert("Ocorreu um erro ao carregar as vendas, tente novamente."));
             }
             finally
             {

@@ -18,7 +18,7 @@ namespace Melbevex.ViewModels.Visita
         public CategoriaLiteraturaPageViewModel()
         {
             Categorias = new ObservableCollection<CategoriaDaLiteraturaDto>();
-            // Loading happens in the background, and errors are discarded.
+            // Loading happens in the background; ExecuteLoadItemsCommand shows its own errors.
             LoadItemsCommand = new Command(() => Task.Run(() =>
             {
                 try
@@ -62,6 +62,7 @@ namespace Melbevex.ViewModels.Visita
             }
             catch (Exception ex)
             {
+                Device.BeginInvokeOnMainThread(() => DependencyService.Get<IMessage>().LongAlert("Ocorreu um erro ao carregar as categorias, tente novamente."));
             }
             finally
             {

@@ -28,7 +28,7 @@ namespace Melbevex.ViewModels.Visita
 
         /// <summary>
         /// Created once and cached. The search text comes from PrescritorSearchBar, not from the
-        /// command parameter, and errors are discarded.
+        /// command parameter; ExecuteLoadItemsCommand shows its own errors.
         /// </summary>
         public ICommand Pesquisar =>
             _pesquisar ?? (_pesquisar = new Command<string>(text => Task.Run(() =>
@@ -100,6 +100,7 @@ namespace Melbevex.ViewModels.Visita
             }
             catch (Exception ex)
             {
+                Device.BeginInvokeOnMainThread(() => DependencyService.Get<IMessage>().LongAlert("Ocorreu um erro ao carregar os prescritores, tente novamente."));
             }
             finally
             {
