@@ -21,7 +21,7 @@ namespace Melbevex.ViewModels
         {
             Observacoes = new ObservableCollection<ObservacaoViewModel>();
             Prescritor = prescritor;
-            // Loading runs off the UI thread, so Observacoes is changed from a background thread.
+            // Loading runs off the UI thread; Observacoes is changed on the UI thread.
             LoadItemsCommand = new Command(() => Task.Run(() => ExecuteLoadItemsCommand()));
         }
 
@@ -47,7 +47,7 @@ namespace Melbevex.ViewModels
             {
                 // Cleared first so a reload replaces the list rather than appending to it. A
                 // failure after this point leaves the list empty.
-                Observacoes.Clear();
+                Device.BeginInvokeOnMainThread(() => Observacoes.Clear());
                
 
                 using (var servicesvisitas = new VisitaServices(DadosDoUsuarioLogado.Conexao.GetConnection()))
@@ -56,7 +56,7 @@ namespace Melbevex.ViewModels
 
                     foreach (var diferenca in observacoes)
                     {
-                        Observacoes.Add(diferenca);
+                        Device.BeginInvokeOnMainThread(() => Observacoes.Add(diferenca));
                     }
                   
                 }

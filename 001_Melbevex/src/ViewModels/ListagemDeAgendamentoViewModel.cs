@@ -85,8 +85,8 @@ namespace Melbevex.ViewModels
 
                 IsBusy = true;
                 // Clearing first means the count restarts at zero, so later load-more pages start
-                // again from page 1.
-                Agendamentos.Clear();
+                // again from page 1. The bound list is changed on the UI thread.
+                Device.BeginInvokeOnMainThread(() => Agendamentos.Clear());
 
                 using (var services = new AgendamentoServices(DadosDoUsuarioLogado.Conexao.GetConnection()))
                 {
@@ -95,7 +95,7 @@ namespace Melbevex.ViewModels
                     var viewModels = Mapper.Map<List<AgendamentoDto>, List<ViewModels.Agendamento.AgendamentoViewModel>>(lista);
                     // Only the first page is sorted by appointment date here; pages appended while
                     // scrolling keep the service's order.
-                    Agendamentos.AddRange(viewModels.OrderBy(o => o.DataDoAgendamento));
+                    Device.BeginInvokeOnMainThread(() => Agendamentos.AddRange(viewModels.OrderBy(o => o.DataDoAgendamento)));
                 }
             }
             catch (Exception ex)

@@ -67,7 +67,8 @@ namespace Melbevex.ViewModels
             IsBusy = true;
             try
             {
-                Prescritores.Clear();
+                // The bound list is changed on the UI thread.
+                Device.BeginInvokeOnMainThread(() => Prescritores.Clear());
                 using (var services = new PrescritorServices(DadosDoUsuarioLogado.Conexao.GetConnection()))
                 {
                     // The count uses the same filter as the page query so OnCanLoadMore stops at
@@ -76,7 +77,7 @@ namespace Melbevex.ViewModels
                     var listaDto = services.GetListaPaginada(DadosDoUsuarioLogado.UsuarioDto.Id,Mapper.Map<FiltroPrescritorViewModel, Applications.Services.Prescritores.Dtos.FiltroPrescritorDto>(FiltroViewModel), 0, 20);
                     var viewModels = Mapper.Map<List<Applications.Services.Prescritores.Dtos.PrescritorDto>, List<PrescritorViewModel>>(listaDto);
                     AdicionarDataUltimaVisita(viewModels);
-                    Prescritores.AddRange(viewModels);
+                    Device.BeginInvokeOnMainThread(() => Prescritores.AddRange(viewModels));
                 }
             }
             catch (Exception ex)

@@ -84,7 +84,8 @@ namespace Melbevex.ViewModels
             IsBusy = true;
             try
             {
-                Visitas.Clear();
+                // The bound list is changed on the UI thread.
+                Device.BeginInvokeOnMainThread(() => Visitas.Clear());
 
                 using (var servicesvisitas = new VisitaServices(DadosDoUsuarioLogado.Conexao.GetConnection()))
                 {
@@ -97,7 +98,7 @@ namespace Melbevex.ViewModels
 
                     // Sorting by date applies only within this first page. Later pages are
                     // appended in whatever order the service returns.
-                    Visitas.AddRange(visitasVineModel.OrderBy(o=> o.DataDaVisita));
+                    Device.BeginInvokeOnMainThread(() => Visitas.AddRange(visitasVineModel.OrderBy(o=> o.DataDaVisita)));
                     
                 }
 

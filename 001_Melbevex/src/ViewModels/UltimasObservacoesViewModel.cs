@@ -54,8 +54,9 @@ namespace Melbevex.ViewModels
 
             try
             {
-                // Clearing before the fetch means a failed fetch shows an empty list.
-                Observacoes.Clear();
+                // Clearing before the fetch means a failed fetch shows an empty list. The bound
+                // list is changed on the UI thread.
+                Device.BeginInvokeOnMainThread(() => Observacoes.Clear());
 
                 using (var servicesvisitas = new VisitaServices(DadosDoUsuarioLogado.Conexao.GetConnection()))
                 {
@@ -63,7 +64,7 @@ namespace Melbevex.ViewModels
 
                     foreach (var diferenca in observacoes)
                     {
-                        Observacoes.Add(diferenca);
+                        Device.BeginInvokeOnMainThread(() => Observacoes.Add(diferenca));
                     }
                 }
 

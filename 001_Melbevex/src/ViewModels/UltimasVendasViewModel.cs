@@ -52,8 +52,9 @@ namespace Melbevex.ViewModels
 
             try
             {
-                // Cleared first; if the query fails, the list stays empty.
-                Vendas.Clear();
+                // Cleared first; if the query fails, the list stays empty. The bound list is
+                // changed on the UI thread.
+                Device.BeginInvokeOnMainThread(() => Vendas.Clear());
 
                 using (var servicesVendas = new VendaServices(DadosDoUsuarioLogado.Conexao.GetConnection()))
                 {
@@ -61,7 +62,7 @@ namespace Melbevex.ViewModels
 
                     foreach (var diferenca in observacoes)
                     {
-                        Vendas.Add(diferenca);
+                        Device.BeginInvokeOnMainThread(() => Vendas.Add(diferenca));
                     }
                 }
 

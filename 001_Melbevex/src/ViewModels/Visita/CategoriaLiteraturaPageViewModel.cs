@@ -44,8 +44,9 @@ namespace Melbevex.ViewModels.Visita
 
             try
             {
-                // Cleared before the query, so on failure the screen shows no categories.
-                Categorias.Clear();
+                // Cleared before the query, so on failure the screen shows no categories. The
+                // bound list is changed on the UI thread.
+                Device.BeginInvokeOnMainThread(() => Categorias.Clear());
 
 
                 using (var servicesvisitas = new CategoriaDaLiteraturaServices(DadosDoUsuarioLogado.Conexao.GetConnection()))
@@ -54,7 +55,7 @@ namespace Melbevex.ViewModels.Visita
 
                     foreach (var categoria in literaturas)
                     {
-                        Categorias.Add(categoria);
+                        Device.BeginInvokeOnMainThread(() => Categorias.Add(categoria));
                     }
                 }
 

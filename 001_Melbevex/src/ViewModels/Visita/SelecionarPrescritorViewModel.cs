@@ -78,7 +78,8 @@ namespace Melbevex.ViewModels.Visita
                 {
                     Prescritores = new ObservableCollection<PrescritorViewModel>();
                 }
-                Prescritores.Clear();
+                // The bound list is changed on the UI thread.
+                Device.BeginInvokeOnMainThread(() => Prescritores.Clear());
 
                 using (var servicePrescritor = new PrescritorServices(DadosDoUsuarioLogado.Conexao.GetConnection()))
                 {
@@ -93,7 +94,7 @@ namespace Melbevex.ViewModels.Visita
 
                     foreach (var item in prescritores)
                     {
-                        Prescritores.Add(item);
+                        Device.BeginInvokeOnMainThread(() => Prescritores.Add(item));
                     }
                 }
                 return;
