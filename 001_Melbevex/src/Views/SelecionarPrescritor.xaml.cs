@@ -31,8 +31,7 @@ namespace Melbevex.Views
         SelecionarPrescritorViewModel ViewModel => (SelecionarPrescritorViewModel)BindingContext;
 
 		/// <summary>
-		/// Selection is not cleared after navigating, so tapping the same doctor again raises no
-		/// ItemSelected event until another row is picked.
+		/// Selection is cleared after navigating, so the same doctor can be tapped again.
 		/// </summary>
 		async void OnItemSelected(object sender, SelectedItemChangedEventArgs args)
 		{
@@ -58,6 +57,8 @@ namespace Melbevex.Views
                     DataDoAgendamento = DateTime.Now
                 }));
             }
+
+            ListaPrescritor.SelectedItem = null;
         }
     }
 }
