@@ -63,7 +63,8 @@ namespace Melbevex.ViewModels
 			IsBusy = true;
 			try
 			{
-				Literaturas.Clear();
+				// The bound list is changed on the UI thread.
+				Device.BeginInvokeOnMainThread(() => Literaturas.Clear());
 
 				using (var services = new LiteraturaServices(DadosDoUsuarioLogado.Conexao.GetConnection()))
 				{
@@ -71,7 +72,7 @@ namespace Melbevex.ViewModels
 					// load-more limit matches the filtered set.
 					TotalPageSize = services.CountLiteraturas(DadosDoUsuarioLogado.UsuarioDto.Id, Mapper.Map<FiltroLiteraturaViewModel, FiltroLiteraturaDto>(FiltroViewModel));
 					var viewModels = Mapper.Map<List<LiteraturaDto>, List<ViewModels.Literatura.LiteraturaViewModel>>(services.GetAllPaginado(DadosDoUsuarioLogado.UsuarioDto.Id,Mapper.Map<FiltroLiteraturaViewModel, FiltroLiteraturaDto>(FiltroViewModel), 0, 20));
-					Literaturas.AddRange(viewModels);
+					Device.BeginInvokeOnMainThread(() => Literaturas.AddRange(viewModels));
 				}
 			}
 			catch (Exception ex)
