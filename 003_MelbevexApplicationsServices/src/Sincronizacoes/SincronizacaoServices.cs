@@ -163,8 +163,6 @@ namespace Melbevex.Applications.Services.Sincronizacoes
             {
                 throw;
             }
-
-            return new List<LiteraturaApiDto>();
         }
 
         public void ReceberDados(Guid usuarioId, string token, VisitaServices _visitaServices, PrescritorServices _prescritorServices, AgendamentoServices _agendamentoServices, TipoDeObservacaoServices _tipoObservacaoServices, UsuarioServices _usuarioServices, ContaServices _contaServices, VendaServices _vendaServices, EstadoServices _estadoServices, CategoriaDaLiteraturaServices _categoriaDaLiteraturaServices)
