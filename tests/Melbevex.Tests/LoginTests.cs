@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using Melbevex.Applications.Services.Tokens;
-using Melbevex.Data.Repository.Tokens;
+using Melbevex.Domain.Entities.Tokens;
 using Melbevex.Util;
 using Melbevex.Views;
 using Plugin.Connectivity;

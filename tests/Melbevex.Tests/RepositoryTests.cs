@@ -4,7 +4,7 @@ using System.Linq;
 using Melbevex.CrossCutting.Services;
 using Melbevex.Data.Repository.Prescritores;
 using Melbevex.Data.Repository.Telefones;
-using Melbevex.Data.Repository.Tokens;
+using Melbevex.Domain.Entities.Tokens;
 using Melbevex.Data.Repository.Usuarios;
 using Melbevex.Domain.Entities.Enderecos;
 using Melbevex.Domain.Entities.Prescritores;

@@ -1,4 +1,4 @@
-using Melbevex.Data.Repository.Tokens;
+using Melbevex.Domain.Entities.Tokens;
 using Melbevex.Domain.Entities.Agendamentos;
 using Melbevex.Domain.Entities.Contas;
 using Melbevex.Domain.Entities.Enderecos;

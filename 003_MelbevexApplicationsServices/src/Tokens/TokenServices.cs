@@ -4,7 +4,7 @@ using Melbevex.Applications.Services.Usuarios;
 using Melbevex.Applications.Services.Usuarios.Dtos;
 using Melbevex.CrossCutting.Constantes;
 using Melbevex.CrossCutting.Exeptions;
-using Melbevex.Data.Repository.Tokens;
+using Melbevex.Domain.Entities.Tokens;
 using Melbevex.Data.Repository.Usuarios;
 using Melbevex.Domain.Entities.Tokens.Builder;
 using AutoMapper;

@@ -1,4 +1,4 @@
-using Melbevex.Data.Repository.Tokens;
+using Melbevex.Domain.Entities.Tokens;
 using System;
 
 namespace Melbevex.Data.Repository.Usuarios

@@ -1,4 +1,4 @@
-using Melbevex.Data.Repository.Tokens;
+using Melbevex.Domain.Entities.Tokens;
 using SQLite;
 using System.Collections.Generic;
 using System.Linq;

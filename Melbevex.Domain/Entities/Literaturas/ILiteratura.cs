@@ -32,6 +32,6 @@ namespace Melbevex.Domain.Entities.Literaturas
         void SetCategoriaDaLiteraturaId(Guid? categoriaDaLiteraturaId);      
         void SetExtensao(string extensao);
         void SetHash(Guid? hash);
-        void SetNomeComExtensao(string NomeComExtensao);
+        void SetNomeComExtensao(string nomeComExtensao);
     }
 }

@@ -1,11 +1,10 @@
-using Melbevex.Data.Repository.Tokens;
 using Melbevex.Domain.Generic;
 using System;
 
 namespace Melbevex.Domain.Entities.Tokens.Builder
 {
     /// <summary>
-    /// Fluent builder for the Token record. It lives in the domain but builds the repository type.
+    /// Fluent builder for the Token record.
     /// </summary>
     public class TokenBuilder : IBaseBuilder<Token>
     {

@@ -26,7 +26,7 @@ namespace Melbevex.Domain.Entities.Literaturas
        DateTime? dataDeCadastro,
        bool sync,
        string nome,
-       Guid? categoria,
+       Guid? categoriaDaLiteraturaId,
        bool obrigatoria,
        Guid? hash)
         {
@@ -41,8 +41,7 @@ namespace Melbevex.Domain.Entities.Literaturas
             // Local time, not UTC, so values compared across devices in different zones can
             // disagree.
             this.SetDataDeAlteracao(DateTime.Now);
-            // The categoria parameter is the category Id, not a category object.
-            this.SetCategoriaDaLiteraturaId(categoria);
+            this.SetCategoriaDaLiteraturaId(categoriaDaLiteraturaId);
             this.SetNome(nome);
             this.SetObrigatoria(obrigatoria);
             this.SetHash(hash);

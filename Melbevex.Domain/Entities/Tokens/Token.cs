@@ -1,6 +1,6 @@
 using System;
 
-namespace Melbevex.Data.Repository.Tokens
+namespace Melbevex.Domain.Entities.Tokens
 {
 	/// <summary>
 	/// Sign-in token record. It has no validation, so expiry after creation is not enforced here.

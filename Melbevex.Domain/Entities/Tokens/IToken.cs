@@ -1,6 +1,6 @@
 using System;
 
-namespace Melbevex.Data.Repository.Tokens
+namespace Melbevex.Domain.Entities.Tokens
 {
 	/// <summary>
 	/// Setter-style contract for a sign-in token, so builders and mappers can fill one field by
