@@ -27,8 +27,7 @@ namespace Melbevex.CrossCutting.Services
                 if (!response.Result.IsSuccessStatusCode)
                     return null;
 
-                var retorno = JsonConvert.DeserializeObject<ViaCepDto>(response.Result.Content.ReadAsStringAsync().Result);
-                return retorno;
+                return JsonConvert.DeserializeObject<ViaCepDto>(response.Result.Content.ReadAsStringAsync().Result);
             }
         }
 

@@ -16,15 +16,15 @@ namespace Melbevex.CrossCutting.Services
         /// </summary>
         public string Gerar(string text)
         {
-            MD5CryptoServiceProvider x = new MD5CryptoServiceProvider();
-            byte[] bs = Encoding.ASCII.GetBytes(text);
-            x.ComputeHash(bs);
-            byte[] s = x.Hash;
-            x.Dispose();
+            MD5CryptoServiceProvider md5 = new MD5CryptoServiceProvider();
+            byte[] bytes = Encoding.ASCII.GetBytes(text);
+            md5.ComputeHash(bytes);
+            byte[] hash = md5.Hash;
+            md5.Dispose();
             StringBuilder builder = new StringBuilder();
-            for (int i = 0; i < s.Length; i++)
+            for (int i = 0; i < hash.Length; i++)
             {
-                builder.Append(s[i].ToString("x2"));
+                builder.Append(hash[i].ToString("x2"));
             }
             return builder.ToString().ToUpper();
         }
