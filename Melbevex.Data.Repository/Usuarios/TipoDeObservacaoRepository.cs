@@ -35,11 +35,11 @@ namespace Melbevex.Data.Repository.Usuarios
             }
         }
 
-        public TipoDeObservacao GetById(System.Guid usuarioId)
+        public TipoDeObservacao GetById(System.Guid tipoDeObservacaoId)
         {
             lock (_locker)
             {
-                return _connection.Table<TipoDeObservacao>().Where(x => x.Id == usuarioId).FirstOrDefault();
+                return _connection.Table<TipoDeObservacao>().Where(x => x.Id == tipoDeObservacaoId).FirstOrDefault();
             }
         }
 

@@ -18,7 +18,7 @@ namespace Melbevex.Data.Repository.Usuarios
             }
         }
 
-        public List<Token> GetAll(System.Guid tokenId, System.Linq.Expressions.Expression<System.Func<Token, bool>> param = null)
+        public List<Token> GetAll(System.Guid usuarioId, System.Linq.Expressions.Expression<System.Func<Token, bool>> param = null)
         {
             lock (_locker)
             {

@@ -34,9 +34,9 @@ namespace Melbevex.Data.Repository.Literaturas
             var literaturasDoUsuario = _connection.Table<Domain.Entities.Literaturas.Literatura>().Where(x => x.UsuarioId == usuarioId).ToList();
             // Documents without a category are dropped; the ids are deduplicated so each category
             // is matched once. An empty list yields no categories.
-            var descricaoDasCategorias = literaturasDoUsuario.Where(x => x.CategoriaDaLiteraturaId != null && x.CategoriaDaLiteraturaId != null).Where(x => x.UsuarioId == usuarioId).Select(x => x.CategoriaDaLiteraturaId.Value).Distinct().ToList();
+            var idsDasCategorias = literaturasDoUsuario.Where(x => x.CategoriaDaLiteraturaId != null).Where(x => x.UsuarioId == usuarioId).Select(x => x.CategoriaDaLiteraturaId.Value).Distinct().ToList();
 
-            var consulta = _connection.Table<CategoriaDaLiteratura>().Where(x => descricaoDasCategorias.Contains(x.Id));
+            var consulta = _connection.Table<CategoriaDaLiteratura>().Where(x => idsDasCategorias.Contains(x.Id));
             if (param != null)
             {
                 // The caller's filter only narrows the set of categories used by the user's
@@ -44,8 +44,7 @@ namespace Melbevex.Data.Repository.Literaturas
                 consulta = consulta.Where(param);
             }
             // Results are ordered by Nome.
-            var categorias = consulta.OrderBy(x => x.Nome).ToList();
-            return categorias;
+            return consulta.OrderBy(x => x.Nome).ToList();
         }
 
         public CategoriaDaLiteratura GetById(Guid id)

@@ -31,8 +31,7 @@ namespace Melbevex.Data.Repository.Enderecos
         {
             lock (_locker)
             {
-                var result = _connection.InsertOrReplace(entity);
-                return result != -1 ? true : false;
+                return _connection.InsertOrReplace(entity) != -1;
             }
         }
 
@@ -45,7 +44,7 @@ namespace Melbevex.Data.Repository.Enderecos
             {
                 foreach (var item in entity)
                 {
-                    var result = _connection.InsertOrReplace(item);
+                    _connection.InsertOrReplace(item);
                 }
 
                 return true;

@@ -74,11 +74,11 @@ namespace Melbevex.Data.Repository.Visitas
             }
         }
 
-        public Visita GetById(System.Guid contaId)
+        public Visita GetById(System.Guid visitaId)
         {
             lock (_locker)
             {
-                return _connection.Table<Visita>().Where(x => x.Id == contaId).FirstOrDefault();
+                return _connection.Table<Visita>().Where(x => x.Id == visitaId).FirstOrDefault();
             }
         }
 

@@ -28,7 +28,6 @@ namespace Melbevex.Data.Repository.Usuarios
         {
             lock (_locker)
             {
-                var list = _connection.Table<Usuario>().ToList();
                 return _connection.Table<Usuario>().FirstOrDefault(x => x.Email.ToUpper() == email.ToUpper() && x.Senha.ToUpper() == senha.ToUpper());
             }
         }

@@ -27,7 +27,7 @@ namespace Melbevex.Data.Repository.Configuracaos
         /// <summary>
         /// Both arguments are ignored; every Configuracao row is returned.
         /// </summary>
-        public List<Configuracao> GetAll(Guid configuracaoId, Expression<Func<Configuracao, bool>> param = null)
+        public List<Configuracao> GetAll(Guid usuarioId, Expression<Func<Configuracao, bool>> param = null)
         {
             lock (_locker)
             {
@@ -47,8 +47,7 @@ namespace Melbevex.Data.Repository.Configuracaos
         {
             lock (_locker)
             {
-                var result = _connection.Insert(entity);
-                return result != -1 ? true : false;
+                return _connection.Insert(entity) != -1;
             }
         }
 
@@ -56,16 +55,14 @@ namespace Melbevex.Data.Repository.Configuracaos
         {
             lock (_locker)
             {
-                var result = _connection.InsertOrReplace(entity);
-                return result != -1 ? true : false;
+                return _connection.InsertOrReplace(entity) != -1;
             }
         }
         public bool Remove(Configuracao entity)
         {
             lock (_locker)
             {
-                var result = _connection.Delete<Configuracao>(entity);
-                return result != -1 ? true : false;
+                return _connection.Delete<Configuracao>(entity) != -1;
             }
         }
 
@@ -88,8 +85,7 @@ namespace Melbevex.Data.Repository.Configuracaos
         {
             lock (_locker)
             {
-                var result = _connection.DeleteAll<Configuracao>();
-                return result != -1 ? true : false;
+                return _connection.DeleteAll<Configuracao>() != -1;
             }
         }
 
@@ -120,8 +116,7 @@ namespace Melbevex.Data.Repository.Configuracaos
         {
             lock (_locker)
             {
-                var result = _connection.Update(entity);
-                return result != -1 ? true : false;
+                return _connection.Update(entity) != -1;
             }
         }
     }

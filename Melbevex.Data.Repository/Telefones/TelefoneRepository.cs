@@ -45,8 +45,7 @@ namespace Melbevex.Data.Repository.Telefones
             lock (_locker)
             {
                 // Returns null when no phone has this Id.
-                var result = _connection.Table<Telefone>().FirstOrDefault(x => x.Id == chave);
-                return result;
+                return _connection.Table<Telefone>().FirstOrDefault(x => x.Id == chave);
             }
         }
 
@@ -54,8 +53,7 @@ namespace Melbevex.Data.Repository.Telefones
         {
             lock (_locker)
             {
-                var result = _connection.InsertOrReplace(entity);
-                return result != -1 ? true : false;
+                return _connection.InsertOrReplace(entity) != -1;
             }
         }
 
@@ -67,7 +65,7 @@ namespace Melbevex.Data.Repository.Telefones
                 // leaves the earlier items saved; the results are ignored.
                 foreach (var item in entity)
                 {
-                    var result = _connection.InsertOrReplace(item);
+                    _connection.InsertOrReplace(item);
                 }               
             }
         }        

@@ -47,8 +47,7 @@ namespace Melbevex.Data.Repository.Estados
         {
             lock (_locker)
             {
-                var usuario = _connection.Insert(entity);
-                return usuario != -1 ? true : false;
+                return _connection.Insert(entity) != -1;
             }
         }
 
@@ -68,13 +67,11 @@ namespace Melbevex.Data.Repository.Estados
                 // interleaved with other calls on this repository.
                 if (_connection.Table<Estado>().Any(x => x.CodigoIbge == entity.CodigoIbge))
                 {
-                    var result = _connection.Update(entity);
-                    return result != -1 ? true : false;
+                    return _connection.Update(entity) != -1;
                 }
                 else
                 {
-                    var result = _connection.Insert(entity);
-                    return result != -1 ? true : false;
+                    return _connection.Insert(entity) != -1;
                 }
             }
         }
@@ -83,8 +80,7 @@ namespace Melbevex.Data.Repository.Estados
         {
             lock (_locker)
             {
-                var result = _connection.Update(entity);
-                return result != -1 ? true : false;
+                return _connection.Update(entity) != -1;
             }
         }
     }

@@ -26,7 +26,7 @@ namespace Melbevex.Data.Repository.Contas
         /// <summary>
         /// Both arguments are ignored; every Conta row is returned.
         /// </summary>
-        public List<Conta> GetAll(Guid contaId, Expression<Func<Conta, bool>> param = null)
+        public List<Conta> GetAll(Guid usuarioId, Expression<Func<Conta, bool>> param = null)
         {
             lock (_locker)
             {
@@ -46,8 +46,7 @@ namespace Melbevex.Data.Repository.Contas
         {
             lock (_locker)
             {
-                var result = _connection.Insert(entity);
-                return result != -1 ? true : false;
+                return _connection.Insert(entity) != -1;
             }
         }
 
@@ -55,16 +54,14 @@ namespace Melbevex.Data.Repository.Contas
         {
             lock (_locker)
             {
-                var result = _connection.InsertOrReplace(entity);
-                return result != -1 ? true : false;
+                return _connection.InsertOrReplace(entity) != -1;
             }
         }
         public bool Remove(Conta entity)
         {
             lock (_locker)
             {
-                var result = _connection.Delete<Conta>(entity);
-                return result != -1 ? true : false;
+                return _connection.Delete<Conta>(entity) != -1;
             }
         }
 
@@ -75,8 +72,7 @@ namespace Melbevex.Data.Repository.Contas
         {
             lock (_locker)
             {
-                var result = _connection.DeleteAll<Conta>();
-                return result != -1 ? true : false;
+                return _connection.DeleteAll<Conta>() != -1;
             }
         }
 
@@ -107,8 +103,7 @@ namespace Melbevex.Data.Repository.Contas
         {
             lock (_locker)
             {
-                var result = _connection.Update(entity);
-                return result != -1 ? true : false;
+                return _connection.Update(entity) != -1;
             }
         }
     }

@@ -98,11 +98,11 @@ namespace Melbevex.Data.Repository.Literaturas
             return _connection.GetAllWithChildren(param).Where(filtro.Compile()).Skip(page * pageSize).Take(pageSize).OrderBy(x => x.Nome).Select(s => new Literatura(s.Id, s.UsuarioId, s.CaminhoDaLiteratura, s.NomeComExtensao, s.Extensao.ToLower(), s.ContaId, s.DataDeCadastro, s.Sync, s.Nome, s.CategoriaDaLiteraturaId, s.Obrigatoria, s.Hash)).ToList();
         }
 
-        public Literatura GetById(Guid contaId)
+        public Literatura GetById(Guid literaturaId)
         {
             lock (_locker)
             {
-                return _connection.Table<Literatura>().Where(x => x.Id == contaId).FirstOrDefault();
+                return _connection.Table<Literatura>().Where(x => x.Id == literaturaId).FirstOrDefault();
             }
         }
 

@@ -50,10 +50,9 @@ namespace Melbevex.Data.Repository.Prescritores
                     param = x => x.UsuarioId == usuarioId;
                 }
 
-                var result = _connection.Table<Prescritor>().Where(param)
-                                                            .OrderBy(x => x.Nome)
-                                                            .ToList();
-                return result;
+                return _connection.Table<Prescritor>().Where(param)
+                                                      .OrderBy(x => x.Nome)
+                                                      .ToList();
             }
         }
 
@@ -70,13 +69,11 @@ namespace Melbevex.Data.Repository.Prescritores
                     param = x => x.UsuarioId == usuarioId;
                 }
 
-                var result = _connection.Table<Prescritor>().Where(param)
-                                                            .OrderBy(x => x.Nome)
-                                                            .Skip(page * pageSize)
-                                                            .Take(pageSize)
-                                                            .ToList();
-
-                return result;
+                return _connection.Table<Prescritor>().Where(param)
+                                                      .OrderBy(x => x.Nome)
+                                                      .Skip(page * pageSize)
+                                                      .Take(pageSize)
+                                                      .ToList();
             }
         }
 
@@ -84,10 +81,8 @@ namespace Melbevex.Data.Repository.Prescritores
         {
             lock (_locker)
             {
-                var result = _connection.Table<Prescritor>().Where(x => x.Id == prescritorId)
-                                                            .FirstOrDefault();
-
-                return result;
+                return _connection.Table<Prescritor>().Where(x => x.Id == prescritorId)
+                                                      .FirstOrDefault();
             }
         }
 
@@ -126,8 +121,7 @@ namespace Melbevex.Data.Repository.Prescritores
         /// </summary>
         public int CountPrescritores(Expression<Func<Prescritor, bool>> param = null)
         {
-            var result = _connection.Table<Prescritor>().Where(param ?? (x => true)).Count();
-            return result;
+            return _connection.Table<Prescritor>().Where(param ?? (x => true)).Count();
         }
 
         public List<Endereco> GetEnderecosParaSync(Guid contaId)
@@ -144,15 +138,13 @@ namespace Melbevex.Data.Repository.Prescritores
 
         public List<HorarioPrescritor> GetMelhoresHorariosParaSync(Guid contaId)
         {
-            var result = _connection.Table<HorarioPrescritor>().ToList();
             // Only rows flagged with Sync for this account are returned.
             return _connection.Table<HorarioPrescritor>().Where(x => x.ContaId == contaId && x.Sync == true).ToList();
         }
 
         public List<Telefone> GetTelfonesParaSync(Guid contaId)
         {
-            var result = _connection.Table<Telefone>().Where(x => x.ContaId == contaId && x.Sync == true).ToList();
-            return result;
+            return _connection.Table<Telefone>().Where(x => x.ContaId == contaId && x.Sync == true).ToList();
         }
 
         public bool Insert(Prescritor entity)
@@ -210,8 +202,7 @@ namespace Melbevex.Data.Repository.Prescritores
                 if (entity.MelhoresHorarios != null)
                     _connection.InsertOrReplace(entity.MelhoresHorarios);
 
-                var result = _connection.InsertOrReplace(entity);
-                return result != -1 ? true : false;
+                return _connection.InsertOrReplace(entity) != -1;
             }
         }
 
@@ -252,8 +243,7 @@ namespace Melbevex.Data.Repository.Prescritores
             {
                 // Only the Prescritor row is removed; its phones, addresses and best-hours rows
                 // stay in their tables.
-                var result = _connection.Delete<Prescritor>(entity);
-                return result != -1 ? true : false;
+                return _connection.Delete<Prescritor>(entity) != -1;
             }
         }
 
@@ -329,8 +319,7 @@ namespace Melbevex.Data.Repository.Prescritores
                 if (entity.MelhoresHorarios != null)
                     _connection.InsertOrReplace(entity.MelhoresHorarios);
 
-                var result = _connection.Update(entity);
-                return result != -1 ? true : false;
+                return _connection.Update(entity) != -1;
             }
         }
     }

@@ -9,7 +9,7 @@ namespace Melbevex.Data.Repository.Agendamentos
     {
         int CountAll(Expression<Func<Agendamento, bool>> param = null, string prescritor = null);
         List<Agendamento> GetAll(Guid usuarioId, Expression<Func<Agendamento, bool>> param = null, string prescritor = null);
-        List<Agendamento> GetAllWithChildrens(Guid usuarioId, Expression<Func<Agendamento, bool>> param = null, string prescritor = null, int qtd = 0, int pageSize = 0);
+        List<Agendamento> GetAllWithChildrens(Guid usuarioId, Expression<Func<Agendamento, bool>> param = null, string prescritor = null, int page = 0, int pageSize = 0);
         void InsertOrUpdate(List<Agendamento> entity);
         List<Agendamento> GetAllDataSync(Guid usuarioId);
         void SetStatusSincronizado(List<Guid> list);

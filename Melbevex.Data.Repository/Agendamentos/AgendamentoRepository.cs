@@ -66,7 +66,7 @@ namespace Melbevex.Data.Repository.Agendamentos
         public List<Agendamento> GetAll(Guid usuarioId, Expression<Func<Agendamento, bool>> param = null)
             => GetAll(usuarioId, param, null);
 
-        public List<Agendamento> GetAllWithChildrens(Guid usuarioId, Expression<Func<Agendamento, bool>> param = null, string prescritor = null, int qtd = 0, int pageSize = 0)
+        public List<Agendamento> GetAllWithChildrens(Guid usuarioId, Expression<Func<Agendamento, bool>> param = null, string prescritor = null, int page = 0, int pageSize = 0)
         {
             List<Agendamento> query = new List<Agendamento>();
             lock (_locker)
@@ -78,10 +78,10 @@ namespace Melbevex.Data.Repository.Agendamentos
                 if (!string.IsNullOrWhiteSpace(prescritor))
                     query = query.Where(x => x.Prescritor != null && x.Prescritor.Nome != null && x.Prescritor.Nome.ToLower().Contains(prescritor.ToLower())).ToList();
 
-                // The page is cut from the sorted list. qtd is a zero-based page index, for example
-                // qtd 2 and pageSize 10 give records 21 to 30. A pageSize of 0 always returns an
+                // The page is cut from the sorted list. page is a zero-based page index, for example
+                // page 2 and pageSize 10 give records 21 to 30. A pageSize of 0 always returns an
                 // empty list.
-                query = query.OrderBy(x => x.Sync).ThenBy(x => x.DataDoAgendamento).Skip(qtd * pageSize).Take(pageSize).ToList();
+                query = query.OrderBy(x => x.Sync).ThenBy(x => x.DataDoAgendamento).Skip(page * pageSize).Take(pageSize).ToList();
             }
 
             return query;
@@ -163,14 +163,14 @@ namespace Melbevex.Data.Repository.Agendamentos
         {
             // One "?" placeholder per id. For three ids this gives "IN(?,?,?)". An empty list
             // produces "IN()".
-            var strinBuilder = list.Select(x => "?");
+            var placeholders = list.Select(x => "?");
 
             // Ids are bound as strings to match how they are stored, under the shared lock like
             // the other writes.
             lock (_locker)
             {
                 _connection.Execute(
-                $@"UPDATE Agendamento SET Sync=0 WHERE Id IN({string.Join(",", strinBuilder)}) ",
+                $@"UPDATE Agendamento SET Sync=0 WHERE Id IN({string.Join(",", placeholders)}) ",
                 list.Select(x => (object)x.ToString()).ToArray());
             }
         }
