@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using Melbevex.Applications.Services.CategoriasDasLiteraturas;
-using Melbevex.Applications.Services.Laudos;
+using Melbevex.Applications.Services.Literaturas;
 using Melbevex.Applications.Services.Literaturas.Dtos;
 using Melbevex.CrossCutting.Constantes;
 using Melbevex.Domain.Entities.CategoriasDasLiteraturas;

@@ -1,4 +1,4 @@
-using Melbevex.Applications.Services.Laudos;
+using Melbevex.Applications.Services.Literaturas;
 using Melbevex.Applications.Services.Literaturas.Dtos;
 using Melbevex.Util;
 using AutoMapper;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Melbevex.Applications.Generic;
-using Melbevex.Applications.Services.Contas;
+using Melbevex.Applications.Services.Estados;
 using Melbevex.Domain.Entities.Estados;
 using Melbevex.ViewModels.Prescritores;
 using Melbevex.Util;

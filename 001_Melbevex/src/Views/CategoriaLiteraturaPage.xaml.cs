@@ -11,7 +11,7 @@ using System.Threading.Tasks;
 using Plugin.LocalNotifications;
 using Melbevex.Applications.Services.Literaturas.Dtos;
 using Plugin.Connectivity;
-using Melbevex.Applications.Services.Laudos;
+using Melbevex.Applications.Services.Literaturas;
 
 namespace Melbevex.Views
 {

@@ -1,6 +1,6 @@
 using System;
 using System.Threading.Tasks;
-using Melbevex.Applications.Services.Laudos;
+using Melbevex.Applications.Services.Literaturas;
 using Melbevex.Applications.Services.Sincronizacoes;
 using Melbevex.CrossCutting.Exeptions;
 using Melbevex.Services;

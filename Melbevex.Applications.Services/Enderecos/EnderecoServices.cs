@@ -40,9 +40,9 @@ namespace Melbevex.Applications.Services.Enderecos
         /// Takes entities rather than DTOs and saves the whole list in one repository call, so a
         /// caller can pass data that came from the API straight through.
         /// </summary>
-        public void AddOrEditAll(List<Endereco> entity) 
+        public void AddOrEditAll(List<Endereco> enderecos) 
         {
-            _repository.InsertOrUpdate(entity);
+            _repository.InsertOrUpdate(enderecos);
         }
 
         public List<EnderecoDto> GetAll(Guid usuarioId,FiltroEnderecoDto filterDto)

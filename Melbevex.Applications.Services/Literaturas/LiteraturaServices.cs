@@ -11,7 +11,7 @@ using System.IO;
 using System.Linq;
 using SQLite;
 
-namespace Melbevex.Applications.Services.Laudos
+namespace Melbevex.Applications.Services.Literaturas
 {
     /// <summary>
     /// Application service for reading material files and their local records.
@@ -167,7 +167,7 @@ namespace Melbevex.Applications.Services.Laudos
             }
             // The path must be set before Add so the stored record points to the written file.
             dto.CaminhoDaLiteratura = caminhoFinal;
-            File.WriteAllBytes(caminhoFinal, bytes.ToArray());
+            File.WriteAllBytes(caminhoFinal, bytes);
             Add(dto);
         }
 

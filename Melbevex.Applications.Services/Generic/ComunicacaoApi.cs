@@ -19,13 +19,12 @@ namespace Melbevex.Applications.Generic
         /// </summary>
         public HttpClient GetHttpClient()
         {
-            var httpRetorno = GenerateHttpClient(MelbevexConstants.UrlBaseApiHttps);
-            return httpRetorno;
+            return GenerateHttpClient(MelbevexConstants.UrlBaseApiHttps);
         }
 
         private HttpClient GenerateHttpClient(string urlBase)
         {
-            HttpClient httpRetorno = new HttpClient
+            HttpClient httpClient = new HttpClient
             {
                 BaseAddress = new Uri(urlBase)
             };
@@ -33,12 +32,12 @@ namespace Melbevex.Applications.Generic
             // Without a token, requests carry no Authorization header.
             if (_token != null)
             {
-                httpRetorno.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", _token);
+                httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", _token);
             }
             // Every client asks for JSON responses.
-            httpRetorno.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+            httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
 
-            return httpRetorno;
+            return httpClient;
         }
     }
 }

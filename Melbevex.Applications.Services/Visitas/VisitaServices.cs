@@ -25,8 +25,7 @@ namespace Melbevex.Applications.Services.Visitas
 
         public bool Add(VisitaDto dto)
         {
-            var x = MontarEntidade(dto);
-            return _repository.Insert(x);
+            return _repository.Insert(MontarEntidade(dto));
         }
 
         public bool AddOrEdit(Visita visita)
@@ -46,8 +45,7 @@ namespace Melbevex.Applications.Services.Visitas
 
         public bool Edit(VisitaDto dto)
         {
-            var x = MontarEntidade(dto);
-            return _repository.Update(x);
+            return _repository.Update(MontarEntidade(dto));
         }
 
         public List<VisitaDto> GetAll(Guid usuarioId, VisitaFiltroDto filtroDto)
@@ -106,14 +104,14 @@ namespace Melbevex.Applications.Services.Visitas
             return new List<UltimasObservacoesDto>();
         }
 
-        public DateTime GetDataUltimaVisitaPrescritor(Guid id)
+        public DateTime GetDataUltimaVisitaPrescritor(Guid prescritorId)
         {
-            var data = _repository.GetUltimaVisita(id);
+            var ultimaVisita = _repository.GetUltimaVisita(prescritorId);
 
-            if (data == null)
+            if (ultimaVisita == null)
                 return DateTime.MinValue;
 
-            return data.DataDaVisita;
+            return ultimaVisita.DataDaVisita;
         }
 
         public SincronizacaoDataSynDto GetVisitasDoApp(Guid usuarioId, DateTime enviarRegistrosSuperioresA)

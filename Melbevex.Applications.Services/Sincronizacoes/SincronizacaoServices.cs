@@ -30,6 +30,7 @@ using Melbevex.Domain.Entities.HorariosPrescritores;
 using Melbevex.Domain.Entities.Configuracoes;
 using Melbevex.Domain.Entities.Estados;
 using Melbevex.Applications.Services.Contas;
+using Melbevex.Applications.Services.Estados;
 using Melbevex.Applications.Services.CategoriasDasLiteraturas;
 using Melbevex.Applications.Services.Literaturas.Dtos;
 using Melbevex.Applications.Services.Configuracoes;
@@ -56,11 +57,11 @@ namespace Melbevex.Applications.Services.Sincronizacoes
         public void Dispose()
         { }
 
-        public void EnviarDados(UsuarioDto usuarioLogado, string token, VisitaServices _visitaServices, PrescritorServices _prescritorServices, AgendamentoServices _agendamentoServices)
+        public void EnviarDados(UsuarioDto usuarioLogado, string token, VisitaServices visitaServices, PrescritorServices prescritorServices, AgendamentoServices agendamentoServices)
         {
-            var agendamentos = _agendamentoServices.GetDataSync(usuarioLogado.Id);
-            var visitas = _visitaServices.GetDataSync(usuarioLogado.Id);
-            var prescritores = _prescritorServices.GetDataSync(usuarioLogado.Id);
+            var agendamentos = agendamentoServices.GetDataSync(usuarioLogado.Id);
+            var visitas = visitaServices.GetDataSync(usuarioLogado.Id);
+            var prescritores = prescritorServices.GetDataSync(usuarioLogado.Id);
 
             // Returns when nothing has changed locally. Phones, addresses and schedules are sent
             // only when at least one of these three lists is non-empty.
@@ -70,9 +71,9 @@ namespace Melbevex.Applications.Services.Sincronizacoes
             }
 
             // These three are queried by conta, while the lists above are queried by user.
-            var telefones = _prescritorServices.GetTelefonesPrescritoresParaSync(usuarioLogado.ContaId);
-            var enderecos = _prescritorServices.GetEnderecosPrescritoresParaSync(usuarioLogado.ContaId);
-            var horarios = _prescritorServices.GetMelhoresHorariosPrescritoresParaSync(usuarioLogado.ContaId);
+            var telefones = prescritorServices.GetTelefonesPrescritoresParaSync(usuarioLogado.ContaId);
+            var enderecos = prescritorServices.GetEnderecosPrescritoresParaSync(usuarioLogado.ContaId);
+            var horarios = prescritorServices.GetMelhoresHorariosPrescritoresParaSync(usuarioLogado.ContaId);
 
             using (HttpClient client = new ComunicacaoApi(token).GetHttpClient())
             {
@@ -94,19 +95,18 @@ namespace Melbevex.Applications.Services.Sincronizacoes
                 // is parsed but not used.
                 if (response.IsSuccessStatusCode)
                 {
-                    var result = JsonConvert.DeserializeObject<SincronizacaoDto>(response.Content.ReadAsStringAsync().Result);
+                    JsonConvert.DeserializeObject<SincronizacaoDto>(response.Content.ReadAsStringAsync().Result);
 
                     // Only the Ids collected before the POST are marked, so records changed during
                     // the request stay pending.
-                    _prescritorServices.SetStatusSincronizado(prescritores.Select(x => x.Id).ToList(), telefones.Select(x => x.Id).ToList(), enderecos.Select(x => x.Id).ToList(), horarios.Select(x => x.Id).ToList());
-                    _agendamentoServices.SetStatusSincronizado(agendamentos.Select(x => x.Id).ToList());
-                    _visitaServices.SetStatusSincronizado(visitas.Select(x => x.Id).ToList());
+                    prescritorServices.SetStatusSincronizado(prescritores.Select(x => x.Id).ToList(), telefones.Select(x => x.Id).ToList(), enderecos.Select(x => x.Id).ToList(), horarios.Select(x => x.Id).ToList());
+                    agendamentoServices.SetStatusSincronizado(agendamentos.Select(x => x.Id).ToList());
+                    visitaServices.SetStatusSincronizado(visitas.Select(x => x.Id).ToList());
                 }
                 else
                 {
-                    string response_string = response.Content.ReadAsStringAsync().Result;
                     // The server's error body is attached to the message so the user can see it.
-                    throw new AppException("O Servidor retornou status de erro. " + (response_string ?? string.Empty));
+                    throw new AppException("O Servidor retornou status de erro. " + (response.Content.ReadAsStringAsync().Result ?? string.Empty));
                 }
             }
         }
@@ -115,18 +115,11 @@ namespace Melbevex.Applications.Services.Sincronizacoes
         {
             using (HttpClient client = new ComunicacaoApi(tokenDeAcesso).GetHttpClient())
             {
-                var content = new StringContent(JsonConvert.SerializeObject(new
-                {
-                     ArquivoApi = arquivoId
-                } ), Encoding.UTF8, "application/json");
-
-                // The arquivo id travels in the URL path; the JSON body built above is never sent
-                // by this GET.
+                // The arquivo id travels in the URL path.
                 var response = client.GetAsync(MelbevexConstants.UrlSyncArquivoDaLiteratura + "/" + arquivoId ).Result;
                 if (response.IsSuccessStatusCode)
                 {
-                    var result = JsonConvert.DeserializeObject<ArquivoApiDto>(response.Content.ReadAsStringAsync().Result);
-                    return result;
+                    return JsonConvert.DeserializeObject<ArquivoApiDto>(response.Content.ReadAsStringAsync().Result);
                 }
                 else
                 {
@@ -152,9 +145,7 @@ namespace Melbevex.Applications.Services.Sincronizacoes
                     var response = client.PostAsync(MelbevexConstants.UrlSyncLiteraturas, content).Result;
                     if (response.IsSuccessStatusCode)
                     {
-                        var responseString = response.Content.ReadAsStringAsync().Result;
-                        var result = JsonConvert.DeserializeObject<List<LiteraturaApiDto>>(response.Content.ReadAsStringAsync().Result);
-                        return result;
+                        return JsonConvert.DeserializeObject<List<LiteraturaApiDto>>(response.Content.ReadAsStringAsync().Result);
                     }
                     throw new AppException("O Servidor retornou status de erro. " + (response.Content.ReadAsStringAsync().Result ?? string.Empty));
                 }
@@ -165,7 +156,7 @@ namespace Melbevex.Applications.Services.Sincronizacoes
             }
         }
 
-        public void ReceberDados(Guid usuarioId, string token, VisitaServices _visitaServices, PrescritorServices _prescritorServices, AgendamentoServices _agendamentoServices, TipoDeObservacaoServices _tipoObservacaoServices, UsuarioServices _usuarioServices, ContaServices _contaServices, VendaServices _vendaServices, EstadoServices _estadoServices, CategoriaDaLiteraturaServices _categoriaDaLiteraturaServices)
+        public void ReceberDados(Guid usuarioId, string token, VisitaServices visitaServices, PrescritorServices prescritorServices, AgendamentoServices agendamentoServices, TipoDeObservacaoServices tipoDeObservacaoServices, UsuarioServices usuarioServices, ContaServices contaServices, VendaServices vendaServices, EstadoServices estadoServices, CategoriaDaLiteraturaServices categoriaDaLiteraturaServices)
         {
 
             using (HttpClient client = new ComunicacaoApi(token).GetHttpClient())
@@ -183,15 +174,15 @@ namespace Melbevex.Applications.Services.Sincronizacoes
                         throw new AppException(result.Erro);
                     }
 
-                    _contaServices.AddOrEdit(result.Conta);
-                    _usuarioServices.AddOrEdit(result.Usuario);
-                    _tipoObservacaoServices.AddOrEditAll(result.TiposDeObservacoes);
-                    _prescritorServices.AddOrEditAll(result.Prescritores);
-                    _agendamentoServices.AddOrEditAll(result.Agendamentos);
-                    _visitaServices.AddOrEditAll(result.Visitas);
-                    _vendaServices.AddOrEditAll(result.Vendas);
-                    _estadoServices.AddOrEdit(result.Estados);
-                    _categoriaDaLiteraturaServices.AddOrEditAll(result.CategoriaDasLiteraturas);
+                    contaServices.AddOrEdit(result.Conta);
+                    usuarioServices.AddOrEdit(result.Usuario);
+                    tipoDeObservacaoServices.AddOrEditAll(result.TiposDeObservacoes);
+                    prescritorServices.AddOrEditAll(result.Prescritores);
+                    agendamentoServices.AddOrEditAll(result.Agendamentos);
+                    visitaServices.AddOrEditAll(result.Visitas);
+                    vendaServices.AddOrEditAll(result.Vendas);
+                    estadoServices.AddOrEdit(result.Estados);
+                    categoriaDaLiteraturaServices.AddOrEditAll(result.CategoriaDasLiteraturas);
                 }
                 else
                 {
@@ -205,7 +196,7 @@ namespace Melbevex.Applications.Services.Sincronizacoes
         /// Incremental sync: the app's versions go up and changed records come back. All local
         /// writes share one transaction.
         /// </summary>
-        public void ReceberDados(Guid usuarioId, Guid contaId, string token, VisitaServices _visitaServices, PrescritorServices _prescritorServices, AgendamentoServices _agendamentoServices, TipoDeObservacaoServices _tipoDeObservacaoServices, UsuarioServices _usuarioServices, ContaServices _contaServices, VendaServices _vendaServices, CategoriaDaLiteraturaServices _categoriaDaLiteraturaServices, ConfiguracaoServices _configuracaoServices)
+        public void ReceberDados(Guid usuarioId, Guid contaId, string token, VisitaServices visitaServices, PrescritorServices prescritorServices, AgendamentoServices agendamentoServices, TipoDeObservacaoServices tipoDeObservacaoServices, UsuarioServices usuarioServices, ContaServices contaServices, VendaServices vendaServices, CategoriaDaLiteraturaServices categoriaDaLiteraturaServices, ConfiguracaoServices configuracaoServices)
         {
             using (HttpClient client = new ComunicacaoApi(token).GetHttpClient())
             {
@@ -218,15 +209,15 @@ namespace Melbevex.Applications.Services.Sincronizacoes
 
                     // Visitas, agendamentos and vendas are limited to the last sync date; the
                     // other lists are sent in full.
-                    DateTime dateSync = _configuracaoServices.GetDateSyncByContaId(contaId);
+                    DateTime dateSync = configuracaoServices.GetDateSyncByContaId(contaId);
                     var content = new StringContent(JsonConvert.SerializeObject(new SincronizacacoesDataSynDto
                     {
-                        Visitas = _visitaServices.GetVisitasDoApp(usuarioId, dateSync),
-                        Prescritores = _prescritorServices.GetPrescritoresDoApp(usuarioId),
-                        Agendamentos = _agendamentoServices.GetAgendamentosDoApp(usuarioId, dateSync),
-                        CategoriaDasLiteraturas = _categoriaDaLiteraturaServices.GetCategoriaDasLiteraturasDoApp(usuarioId, contaId),
-                        TiposDeObservacoes = _tipoDeObservacaoServices.GetTiposDeObservacaoDoApp(usuarioId, contaId),
-                        Vendas = _vendaServices.GetVendasDoApp(usuarioId, dateSync),
+                        Visitas = visitaServices.GetVisitasDoApp(usuarioId, dateSync),
+                        Prescritores = prescritorServices.GetPrescritoresDoApp(usuarioId),
+                        Agendamentos = agendamentoServices.GetAgendamentosDoApp(usuarioId, dateSync),
+                        CategoriaDasLiteraturas = categoriaDaLiteraturaServices.GetCategoriaDasLiteraturasDoApp(usuarioId, contaId),
+                        TiposDeObservacoes = tipoDeObservacaoServices.GetTiposDeObservacaoDoApp(usuarioId, contaId),
+                        Vendas = vendaServices.GetVendasDoApp(usuarioId, dateSync),
                         UsuarioId = usuarioId
                     }), Encoding.UTF8, "application/json");
 
@@ -241,14 +232,14 @@ namespace Melbevex.Applications.Services.Sincronizacoes
                             throw new Exception(result.Erro);
                         }
 
-                        _contaServices.AddOrEdit(result.Conta);
-                        _usuarioServices.AddOrEdit(result.Usuario);
-                        _tipoDeObservacaoServices.AddOrEditAll(result.TiposDeObservacoes);
-                        _prescritorServices.AddOrEditAll(result.Prescritores);
-                        _agendamentoServices.AddOrEditAll(result.Agendamentos);
-                        _visitaServices.AddOrEditAll(result.Visitas);
-                        _vendaServices.AddOrEditAll(result.Vendas);
-                        _categoriaDaLiteraturaServices.AddOrEditAll(result.CategoriaDasLiteraturas);
+                        contaServices.AddOrEdit(result.Conta);
+                        usuarioServices.AddOrEdit(result.Usuario);
+                        tipoDeObservacaoServices.AddOrEditAll(result.TiposDeObservacoes);
+                        prescritorServices.AddOrEditAll(result.Prescritores);
+                        agendamentoServices.AddOrEditAll(result.Agendamentos);
+                        visitaServices.AddOrEditAll(result.Visitas);
+                        vendaServices.AddOrEditAll(result.Vendas);
+                        categoriaDaLiteraturaServices.AddOrEditAll(result.CategoriaDasLiteraturas);
                     }
                     else
                     {

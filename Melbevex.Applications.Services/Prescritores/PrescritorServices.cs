@@ -44,9 +44,9 @@ namespace Melbevex.Applications.Services.Prescritores
             return _repository.Insert(prescritor);
         }
 
-        public bool AddOrEdit(Prescritor dto)
+        public bool AddOrEdit(Prescritor prescritor)
         {
-            return _repository.InsertOrUpdate(dto);
+            return _repository.InsertOrUpdate(prescritor);
         }
 
         public void AddOrEditAll(List<Prescritor> prescritores)

@@ -41,8 +41,7 @@ namespace Melbevex.Applications.Services.Agendamentos
         {
             ValidarDto(dto);
             Agendamento agendamento = MontarEntidade(dto);
-            bool retorno = _repository.Insert(agendamento);
-            return retorno;
+            return _repository.Insert(agendamento);
         }
 
         public bool AddOrEdit(AgendamentoDto dto)
@@ -66,8 +65,7 @@ namespace Melbevex.Applications.Services.Agendamentos
         public bool Edit(AgendamentoDto dto)
         {
             Agendamento agendamento = MontarEntidade(dto);
-            bool retorno = _repository.Update(agendamento);
-            return retorno;
+            return _repository.Update(agendamento);
         }
         #endregion
 
@@ -109,24 +107,23 @@ namespace Melbevex.Applications.Services.Agendamentos
         }
 
         /// <summary>
-        /// Stricter than GetAll: any appointment with a VisitaId is left out. qtd and pageSize go
+        /// Stricter than GetAll: any appointment with a VisitaId is left out. page and pageSize go
         /// to the repository unchanged for paging.
         /// </summary>
-        public List<AgendamentoDto> GetAllWithChildrens(Guid usuarioId, FiltroAgendamentoDto filtroDto = null, int qtd = 0, int pageSize = 0)
+        public List<AgendamentoDto> GetAllWithChildrens(Guid usuarioId, FiltroAgendamentoDto filtroDto = null, int page = 0, int pageSize = 0)
         {
             filtroDto = filtroDto ?? new FiltroAgendamentoDto { DataInicial = DateTime.MinValue, DataFinal = DateTime.MaxValue };
             filtroDto.DataFinal = new DateTime(filtroDto.DataFinal.Year, filtroDto.DataFinal.Month, filtroDto.DataFinal.Day, 23, 59, 59);
             filtroDto.DataInicial = new DateTime(filtroDto.DataInicial.Year, filtroDto.DataInicial.Month, filtroDto.DataInicial.Day, 0, 0, 0);
 
             var list = _repository.GetAllWithChildrens(usuarioId, x => x.UsuarioId == usuarioId && x.DataDoAgendamento >= filtroDto.DataInicial && x.DataDoAgendamento <= filtroDto.DataFinal &&
-                                                         x.VisitaId == null, filtroDto.Prescritor, qtd, pageSize);
+                                                         x.VisitaId == null, filtroDto.Prescritor, page, pageSize);
             return Mapper.Map<List<Agendamento>, List<AgendamentoDto>>(list);
         }
 
         public AgendamentoDto GetById(Guid id)
         {
-            var agenda = _repository.GetById(id);
-            return Mapper.Map<Agendamento, AgendamentoDto>(agenda);
+            return Mapper.Map<Agendamento, AgendamentoDto>(_repository.GetById(id));
         }
 
         /// <summary>
@@ -151,7 +148,7 @@ namespace Melbevex.Applications.Services.Agendamentos
         /// </summary>
         public Agendamento MontarEntidade(AgendamentoDto dto)
         {
-            var agendamento = new AgendamentoBuilder()
+            return new AgendamentoBuilder()
             .WithContaId(dto.ContaId)
             .WithDataDoAgendamento(dto.DataDoAgendamento)
             .WithPrescritorId(dto.PrescritorId)
@@ -166,7 +163,6 @@ namespace Melbevex.Applications.Services.Agendamentos
             .WithUsuarioDeExclusaoId(dto.UsuarioDeExclusaoId)
             .WithSync(dto.Sync)
             .Build();
-            return agendamento;
         }
 
         /// <summary>

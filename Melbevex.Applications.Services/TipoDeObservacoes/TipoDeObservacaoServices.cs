@@ -36,14 +36,14 @@ namespace Melbevex.Applications.Services.TipoDeObservacoes
         /// <summary>
         /// Accepts the entity directly, with no mapping from a DTO.
         /// </summary>
-        public bool AddOrEdit(TipoDeObservacao dto)
+        public bool AddOrEdit(TipoDeObservacao tipoDeObservacao)
         {
-            return _repository.InsertOrUpdate(dto);
+            return _repository.InsertOrUpdate(tipoDeObservacao);
         }
 
-        public void AddOrEdit(List<TipoDeObservacao> dtos)
+        public void AddOrEdit(List<TipoDeObservacao> tiposDeObservacao)
         {
-            _repository.InsertOrUpdate(dtos);
+            _repository.InsertOrUpdate(tiposDeObservacao);
         }
 
         public void Dispose()
@@ -75,7 +75,7 @@ namespace Melbevex.Applications.Services.TipoDeObservacoes
 
         private TipoDeObservacao MontarEntidade(TipoDeObservacaoDto dto)
         {
-            var entidade = new TipoDeObservacaoBuilder()
+            return new TipoDeObservacaoBuilder()
                 .WithDescricao(dto.Descricao)
                 .WithDataDeAlteracao(dto.DataDeAlteracao)
                 .WithDataDeCadastro(dto.DataDeCadastro)
@@ -84,8 +84,6 @@ namespace Melbevex.Applications.Services.TipoDeObservacoes
                 .WithId(dto.Id)
                 .WithExcluido(dto.Excluido)
                 .Build();
-
-            return entidade;
         }
 
         /// <summary>

@@ -30,9 +30,9 @@ namespace Melbevex.Applications.Services.Telefones
             throw new NotImplementedException();
         }
 
-        public void AddOrEditAll(List<Telefone> entity)
+        public void AddOrEditAll(List<Telefone> telefones)
         {
-            _repository.InsertOrUpdate(entity);
+            _repository.InsertOrUpdate(telefones);
         }
 
         public bool Edit(TelefoneDto dto)

@@ -69,9 +69,9 @@ namespace Melbevex.Applications.Services.CategoriasDasLiteraturas
         /// index into the list must skip the first two; with no stored categories the list still
         /// holds those two.
         /// </summary>
-        public List<CategoriaDaLiteraturaDto> GetCategoriaDasLiteraturasDoUsuario(Guid id)
+        public List<CategoriaDaLiteraturaDto> GetCategoriaDasLiteraturasDoUsuario(Guid usuarioId)
         {
-            List<CategoriaDaLiteratura> categoriaDasLiteraturas = _repository.GetAll(id,x => !x.Excluido);
+            List<CategoriaDaLiteratura> categoriaDasLiteraturas = _repository.GetAll(usuarioId,x => !x.Excluido);
             List<CategoriaDaLiteraturaDto> categorias = new List<CategoriaDaLiteraturaDto>();
             categorias.Add(new CategoriaDaLiteraturaDto { Nome = "Obrigatórios", Id = MelbevexConstants.FakeCategoriaObrigatorios });
             categorias.Add(new CategoriaDaLiteraturaDto { Nome = "(Sem Categoria)", Id = Guid.Empty });
@@ -101,12 +101,11 @@ namespace Melbevex.Applications.Services.CategoriasDasLiteraturas
                 };
             }).ToList();
 
-            SincronizacaoDataSynDto sincronizacao = new SincronizacaoDataSynDto
+            return new SincronizacaoDataSynDto
             {
                 UsuarioId = usuarioId,
                 DataSync = dtos
             };
-            return sincronizacao;
         }
     }
 }

@@ -15,6 +15,7 @@ using System.Net;
 using Melbevex.CrossCutting.Exeptions;
 using Melbevex.Applications.Services.Prescritores;
 using Melbevex.Applications.Services.Contas;
+using Melbevex.Applications.Services.Estados;
 using Melbevex.Applications.Services.Tokens;
 using Melbevex.CrossCutting.Services;
 using Melbevex.Applications.Services.Visitas;
@@ -45,13 +46,12 @@ namespace Melbevex.Applications.Services.Usuarios
             if (dto == null)
                 return false;
 
-            var x = MontarEntidade(dto);
-            return _repository.Insert(x);
+            return _repository.Insert(MontarEntidade(dto));
         }
 
-        public bool AddOrEdit(Usuario dto)
+        public bool AddOrEdit(Usuario usuario)
         {
-            return _repository.InsertOrUpdate(dto);
+            return _repository.InsertOrUpdate(usuario);
         }
 
         public void DeslogarUsuario()
@@ -69,71 +69,67 @@ namespace Melbevex.Applications.Services.Usuarios
             if (dto == null)
                 return false;
 
-            var x = MontarEntidade(dto);
-
-            return _repository.Update(x);
+            return _repository.Update(MontarEntidade(dto));
         }
 
         public UsuarioDto FazerLogin(string email, string senha, bool manterConectado)
         {
-            using (var servico = new MD5Services())
+            using (var md5Services = new MD5Services())
             {
-                // Shares this service's connection, so it is not disposed here: that would close it.
-                var _usuarioServices = new UsuarioServices(_context);
-                var senhaEncriptada = servico.Gerar(senha ?? string.Empty);
+                var senhaEncriptada = md5Services.Gerar(senha ?? string.Empty);
                 var usuario = _repository.FazerLogin(email, senhaEncriptada);
-                var response = Mapper.Map<Usuario, UsuarioDto>(usuario);
+                var usuarioDto = Mapper.Map<Usuario, UsuarioDto>(usuario);
 
-                if (response == null)
-                    return response;
+                if (usuarioDto == null)
+                    return usuarioDto;
 
                 if (usuario == null)
-                    response.PrimeiroLogin = true;
+                    usuarioDto.PrimeiroLogin = true;
 
-                response.ManterConectado = manterConectado;
-                this.Edit(response);
+                usuarioDto.ManterConectado = manterConectado;
+                this.Edit(usuarioDto);
 
-                return response;
+                return usuarioDto;
             }
 
         }
 
         public UsuarioDto FazerLogin(string email, string senha, bool manterConectado, bool isConnected)
         {
-            using (var servico = new MD5Services())
+            using (var md5Services = new MD5Services())
             {
                 // These share this service's connection, so they are not disposed here: that would close it.
-                var _visitaServices = new VisitaServices(_context);
-                var _prescritorServices = new PrescritorServices(_context);
-                var _agendamentoServices = new AgendamentoServices(_context);
-                var _tipoObservacaoServices = new TipoDeObservacaoServices(_context);
-                var _usuarioServices = new UsuarioServices(_context);
-                var _contaServices = new ContaServices(_context);
-                var _tokenServices = new TokenServices(_context);
-                var _vendaServices = new VendaServices(_context);
-                var _estadoServices = new EstadoServices(_context);
-                var _categoriaDaLiteraturaServices = new CategoriaDaLiteraturaServices(_context);
-                var senhaEncriptada = servico.Gerar(senha ?? "");
+                var visitaServices = new VisitaServices(_context);
+                var prescritorServices = new PrescritorServices(_context);
+                var agendamentoServices = new AgendamentoServices(_context);
+                var tipoDeObservacaoServices = new TipoDeObservacaoServices(_context);
+                var usuarioServices = new UsuarioServices(_context);
+                var contaServices = new ContaServices(_context);
+                var tokenServices = new TokenServices(_context);
+                var vendaServices = new VendaServices(_context);
+                var estadoServices = new EstadoServices(_context);
+                var categoriaDaLiteraturaServices = new CategoriaDaLiteraturaServices(_context);
+                var senhaEncriptada = md5Services.Gerar(senha ?? "");
                 var usuario = _repository.FazerLogin(email, senhaEncriptada);
-                var response = Mapper.Map<Usuario, UsuarioDto>(usuario);
+                var usuarioDto = Mapper.Map<Usuario, UsuarioDto>(usuario);
                 if(isConnected == true)
                 {
-                    PrimeiroLogin(email, senha, _visitaServices, _prescritorServices, _agendamentoServices, _tipoObservacaoServices, _usuarioServices, _contaServices, _tokenServices, _vendaServices, _estadoServices, _categoriaDaLiteraturaServices);
-                    response = Mapper.Map<Usuario, UsuarioDto>(_repository.FazerLogin(email, senhaEncriptada));
+                    PrimeiroLogin(email, senha, visitaServices, prescritorServices, agendamentoServices, tipoDeObservacaoServices, usuarioServices, contaServices, tokenServices, vendaServices, estadoServices, categoriaDaLiteraturaServices);
+                    usuarioDto = Mapper.Map<Usuario, UsuarioDto>(_repository.FazerLogin(email, senhaEncriptada));
 
                 }
 
-                if (response == null)
-                    return response;
+                if (usuarioDto == null)
+                    return usuarioDto;
 
                 if (usuario == null)
-                    response.PrimeiroLogin = true;
+                    usuarioDto.PrimeiroLogin = true;
 
-                response.ManterConectado = manterConectado;
-                this.Edit(response);
+                usuarioDto.ManterConectado = manterConectado;
+                this.Edit(usuarioDto);
 
-                response.UltimoToken = _tokenServices.GetUltimoTokenDoUsuario(response.Id, isConnected);
-                return response;
+                usuarioDto.UltimoToken = tokenServices.GetUltimoTokenDoUsuario(usuarioDto.Id, isConnected);
+                return usuarioDto;
             }
         }
 
@@ -151,12 +147,12 @@ namespace Melbevex.Applications.Services.Usuarios
         {
             var usuario = _repository.GetUsuarioLogado();
             // Shares this service's connection, so it is not disposed here: that would close it.
-            var _tokenServices = new TokenServices(_context);
+            var tokenServices = new TokenServices(_context);
             if (usuario != null)
             {
-                var token = Mapper.Map<Usuario, UsuarioDto>(usuario);
-                token.UltimoToken = _tokenServices.GetUltimoTokenDoUsuario(token.Id, isConnected);
-                return token;
+                var usuarioDto = Mapper.Map<Usuario, UsuarioDto>(usuario);
+                usuarioDto.UltimoToken = tokenServices.GetUltimoTokenDoUsuario(usuarioDto.Id, isConnected);
+                return usuarioDto;
             }
             return null;
         }
@@ -180,7 +176,7 @@ namespace Melbevex.Applications.Services.Usuarios
             return _repository.TemUsuarioNoBanco();
         }
 
-        private void PrimeiroLogin(string email, string senha, VisitaServices _visitaServices, PrescritorServices _prescritorServices, AgendamentoServices _agendamentoServices, TipoDeObservacaoServices _tipoObservacaoServices, UsuarioServices _usuarioServices, ContaServices _contaServices, TokenServices _tokenServices, VendaServices _vendaServices, EstadoServices _estadoServices, CategoriaDaLiteraturaServices _categoriaDaLiteraturaServices)
+        private void PrimeiroLogin(string email, string senha, VisitaServices visitaServices, PrescritorServices prescritorServices, AgendamentoServices agendamentoServices, TipoDeObservacaoServices tipoDeObservacaoServices, UsuarioServices usuarioServices, ContaServices contaServices, TokenServices tokenServices, VendaServices vendaServices, EstadoServices estadoServices, CategoriaDaLiteraturaServices categoriaDaLiteraturaServices)
         {
 
 
@@ -197,18 +193,18 @@ namespace Melbevex.Applications.Services.Usuarios
                         var result = JsonConvert.DeserializeObject<TokenDto>(response.Content.ReadAsStringAsync().Result);
                         if (result.Autenticado)
                         {
-                            using (var _syncService = new SincronizacaoServices(this._context))
+                            using (var sincronizacaoServices = new SincronizacaoServices(this._context))
                             {
-                                _tokenServices.Add(result);
-                                _syncService.ReceberDados(result.UsuarioId.Value, result.TokenDeAcesso, _visitaServices,
-                                                                                                        _prescritorServices,
-                                                                                                        _agendamentoServices,
-                                                                                                        _tipoObservacaoServices,
-                                                                                                        _usuarioServices,
-                                                                                                        _contaServices,
-                                                                                                        _vendaServices,
-                                                                                                        _estadoServices,
-                                                                                                        _categoriaDaLiteraturaServices);
+                                tokenServices.Add(result);
+                                sincronizacaoServices.ReceberDados(result.UsuarioId.Value, result.TokenDeAcesso, visitaServices,
+                                                                                                        prescritorServices,
+                                                                                                        agendamentoServices,
+                                                                                                        tipoDeObservacaoServices,
+                                                                                                        usuarioServices,
+                                                                                                        contaServices,
+                                                                                                        vendaServices,
+                                                                                                        estadoServices,
+                                                                                                        categoriaDaLiteraturaServices);
                                                                                                       
                             }
                         }

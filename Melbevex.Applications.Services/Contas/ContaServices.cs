@@ -7,8 +7,6 @@ using SQLite;
 using System;
 using System.Collections.Generic;
 using AutoMapper;
-using Melbevex.Domain.Entities.Estados;
-using Melbevex.Data.Repository.Estados;
 
 namespace Melbevex.Applications.Services.Contas
 {
@@ -75,55 +73,6 @@ namespace Melbevex.Applications.Services.Contas
                .WithId(dto.Id)
                .WithNome(dto.Nome)
                .Build();
-        }
-    }
-
-
-    /// <summary>
-    /// Handles states by their int ids and UF; like ContaServices, it closes the shared connection
-    /// on Dispose.
-    /// </summary>
-    public class EstadoServices : IDisposable
-    {
-        public readonly SQLiteConnection _context;
-        public readonly EstadoRepository _repository;
-
-        public EstadoServices(SQLiteConnection context)
-        {
-            _context = context;
-            _repository = new EstadoRepository(_context);
-        }
-
-        public bool AddOrEdit(List<Estado>dtos)
-        {
-            // Saves one row at a time and always returns true, since the result of each
-            // InsertOrUpdate is discarded.
-            foreach (var dto in dtos)
-            {
-                _repository.InsertOrUpdate(dto);
-            }
-            return true;
-        }
-
-
-        public void Dispose()
-        {
-            _context.Close();
-        }
-
-        public List<Estado> GetAll()
-        {
-           return _repository.GetAll();
-        }
-
-        public Estado GetByUf(string uf)
-        {
-            return _repository.GetByUf(uf);
-        }
-
-        public Estado GetById(int estadoId)
-        {
-            return _repository.GetById(estadoId);
         }
     }
 }
