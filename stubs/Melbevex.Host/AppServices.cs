@@ -1,5 +1,5 @@
 // Stand-in for the phone (the Android head can't be built here): the platform services the app resolves
-// through DependencyService (interfaces in 001_Melbevex/src/Util), over a data folder on this machine.
+// through DependencyService (interfaces in Melbevex/Util), over a data folder on this machine.
 using System;
 using System.IO;
 using System.Threading;

@@ -122,7 +122,7 @@ namespace Melbevex.Tests
                 var agendamento = lista[0];
                 var tela = s.Run("linha 1", "tocar Visitar");
                 Assert.Contains(agendamento.Prescritor.Nome, tela);
-                s.Run("escolher PicketObservacoes Visita de rotina", "digitar Observações Tudo certo.", "tocar Salvar visita");
+                s.Run("escolher PickerObservacoes Visita de rotina", "digitar Observações Tudo certo.", "tocar Salvar visita");
                 Assert.Contains("[toast] Visita concluída.", s.Phone.Messages);
                 Assert.DoesNotContain(lista, a => a.Id == agendamento.Id);
 

@@ -66,7 +66,7 @@ namespace Melbevex.Tests
             using var s = new PhoneSession();
             s.Entrar();
             s.Run(Reagendar);
-            s.Run("linha 2", "tocar Visitar", "escolher PicketObservacoes Visita de rotina", "digitar Observações Ok", "tocar Salvar visita");
+            s.Run("linha 2", "tocar Visitar", "escolher PickerObservacoes Visita de rotina", "digitar Observações Ok", "tocar Salvar visita");
             s.Run("menu Prescritores", "tocar BotaoDeAcao", "digitar Nome Dra. Nova", "digitar Crm 1 SP", "tocar Próximo passo",
                 "digitar Celular 11987654321", "tocar Próximo passo", "digitar EnderecoComercialCep 01001000",
                 "digitar EnderecoComercialNumero 100", "tocar Próximo passo", "digitar SegundaHorarioDaManha 09:00", "tocar Salvar prescritor");

@@ -32,7 +32,7 @@ namespace Melbevex.Tests
             ((ListagemDeVisitaViewModel)s.Pagina<ListagemDeVisitaPage>().BindingContext).Visitas;
 
         static string[] NovaVisita(string prescritor, string tipo, string observacao) =>
-            new[] { "menu Visitas", "tocar BotaoDeAcao", $"linha {prescritor}", $"escolher PicketObservacoes {tipo}", $"digitar Observações {observacao}" };
+            new[] { "menu Visitas", "tocar BotaoDeAcao", $"linha {prescritor}", $"escolher PickerObservacoes {tipo}", $"digitar Observações {observacao}" };
 
         [Fact]
         public void ListaAsVisitasDaJanelaComPrescritorETipoEPaginaAoRolar()
@@ -105,7 +105,7 @@ namespace Melbevex.Tests
                     s.Run("menu Visitas", "tocar BotaoDeAcao", "linha Dra. Beatriz Campos", "tocar Salvar visita");
                     Assert.Equal("A observação é obrigatória.\n\r - O tipo da observação é obrigatório.", s.Alerta);
 
-                    s.Run("responder", "escolher PicketObservacoes Retorno solicitado", "digitar Observações Pediu retorno.", "tocar Salvar visita");
+                    s.Run("responder", "escolher PickerObservacoes Retorno solicitado", "digitar Observações Pediu retorno.", "tocar Salvar visita");
                     Assert.Contains("[toast] Visita concluída.", s.Phone.Messages);
                     var nova = Assert.Single(Visitas(s), v => v.Observacoes == "Pediu retorno.");
                     Assert.True(nova.Sync);
@@ -145,7 +145,7 @@ namespace Melbevex.Tests
                 s.Entrar();
                 var tela = s.Run("menu Visitas", "linha Dra. Ana Paula Souza");
                 Assert.Contains("──── Editar visita", tela);
-                Assert.Contains("[escolha PicketObservacoes: Apresentação de produto", tela);
+                Assert.Contains("[escolha PickerObservacoes: Apresentação de produto", tela);
                 Assert.Contains("[campo Observações: Deixadas amostras com a secretária.]", tela);
 
                 s.Run("digitar Observações Amostras entregues.", $"data Data da visita {Dia(2)}", "tocar Salvar visita");
@@ -171,7 +171,7 @@ namespace Melbevex.Tests
 
                 tela = s.Run("voltar", "tocar Vendas do cliente");
                 Assert.Contains($"1. {Dia(-1)} | Fórmulas(UN):  | 2 | Vendas:  | R$ 120", tela);
-                Assert.Contains("lista ComentariosListView (2 itens)", tela);
+                Assert.Contains("lista VendasListView (2 itens)", tela);
             }
         }
 
